@@ -322,6 +322,7 @@ namespace LordeVan.Utilities.RouteOptimizer
                     recordSet.Fields["DriverId"].Value = driverId;
                     recordSet.Fields["Type"].Value = order.stopType;
                     recordSet.Fields["address"].Value = order.address;
+                    recordSet.Fields["time"].Value = order.time;
                     recordSet.Fields["ETA"].Value = order.eta;
                     recordSet.Fields["lat"].Value = order.lat;
                     recordSet.Fields["lon"].Value = order.lon;

@@ -83,7 +83,9 @@ namespace LordeVan.Utilities.RouteOptimizerService {
         }
         
         public System.Threading.Tasks.Task<RoutingSolutionResponse> OptimizeRouteAsync(RoutingSolutionRequest request) {
-            return base.Channel.OptimizeRouteAsync(request);
+            // Mono's WCF client has no Task-based operations (it would hand back a Task that never
+            // completes), so the blocking operation runs on a pool thread instead.
+            return System.Threading.Tasks.Task.Run(() => base.Channel.OptimizeRoute(request));
         }
         
         public System.DateTime GenerateDateTime(int year, int month, int day, int hour, int minutes, int seconds) {

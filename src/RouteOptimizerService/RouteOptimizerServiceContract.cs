@@ -11,9 +11,11 @@ namespace LordeVan.Utilities.RouteOptimizerService {
     [ServiceContract(ConfigurationName = "RouteOptimizerService.IRouteOptimizerService")]
     public interface IRouteOptimizerService {
         [OperationContract(Action = "http://tempuri.org/IRouteOptimizerService/OptimizeRoute", ReplyAction = "http://tempuri.org/IRouteOptimizerService/OptimizeRouteResponse")]
+        [FaultContract(typeof(WebErrorContainer), Action = "http://tempuri.org/IRouteOptimizerService/OptimizeRouteWebErrorContainerFault")]
         RoutingSolutionResponse OptimizeRoute(RoutingSolutionRequest request);
 
         [OperationContract(Action = "http://tempuri.org/IRouteOptimizerService/OptimizeRoute", ReplyAction = "http://tempuri.org/IRouteOptimizerService/OptimizeRouteResponse")]
+        [FaultContract(typeof(WebErrorContainer), Action = "http://tempuri.org/IRouteOptimizerService/OptimizeRouteWebErrorContainerFault")]
         Task<RoutingSolutionResponse> OptimizeRouteAsync(RoutingSolutionRequest request);
 
         [OperationContract(Action = "http://tempuri.org/IRouteOptimizerService/GenerateDateTime", ReplyAction = "http://tempuri.org/IRouteOptimizerService/GenerateDateTimeResponse")]
@@ -154,6 +156,22 @@ namespace LordeVan.Utilities.RouteOptimizerService {
 
         [DataMember]
         public DateTime? calculatedDepartureTime { get; set; }
+    }
+
+    /// <summary>
+    /// The detail of the service's faults, which RouteOptimizerUtility reads back through its own copy
+    /// of this data contract.
+    /// </summary>
+    [DataContract(Name = "WebErrorContainer", Namespace = "http://schemas.datacontract.org/2004/07/CoreServices.Exceptions")]
+    public class WebErrorContainer {
+        [DataMember]
+        public int errorCode { get; set; }
+
+        [DataMember]
+        public string generalMsg { get; set; }
+
+        [DataMember]
+        public string detailedMsg { get; set; }
     }
 
     [DataContract(Name = "VehicleConfigurationResponse", Namespace = "http://schemas.datacontract.org/2004/07/RouteOptimizerService.Domain")]
