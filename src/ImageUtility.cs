@@ -403,9 +403,8 @@ namespace LordeVan.Utilities
 		}
 
         /// <summary>
-        /// SVGtoBMP1bpp converts an SVG document to a BMP 1 Bit-per-pixel image.  The BMP is a RGB format.
-        /// Note:  This does not produce the same image as a VB6 based 1bpp BMP image.  That type of 
-        /// image is an indexed image format.
+        /// SVGtoBMP1bpp converts an SVG document to a black and white 1 Bit-per-pixel image, an indexed
+        /// image format.
         /// </summary>
         /// <param name="bytImageBytes">Specifies the image bytes for the image.</param>
         /// <returns>Returns the byte array for the converted image.</returns>
@@ -457,9 +456,8 @@ namespace LordeVan.Utilities
         }
 
         /// <summary>
-        /// SVGtoBMP1bpp converts an SVG document to a BMP 1 Bit-per-pixel image.  The BMP is a RGB format.
-        /// Note:  This does not produce the same image as a VB6 based 1bpp BMP image.  That type of 
-        /// image is an indexed image format.
+        /// SVGtoBMP1bpp converts an SVG document to a black and white 1 Bit-per-pixel image, an indexed
+        /// image format.
         /// </summary>
         /// <param name="strImageString">Specifies the image string for the image.</param>
         /// <returns>Returns the byte array for the converted image.</returns>
@@ -469,7 +467,8 @@ namespace LordeVan.Utilities
         }
 
         /// <summary>
-        /// ConvertTo1Bpp converts an image to a RGB 1Bpp BMP image.
+        /// ConvertTo1Bpp converts an image to a black and white 1Bpp bitmap. The image passed in is
+        /// left as it is and not disposed.
         /// </summary>
         /// <param name="img">Image instance that needs to be resized</param>
         /// <returns>Image instance</returns>
@@ -477,6 +476,7 @@ namespace LordeVan.Utilities
         public Bitmap ConvertTo1Bpp(Bitmap img)
         {
             Bitmap topBitmap = null;
+            Bitmap newBitmap = null;
 
             try
             {
@@ -513,11 +513,10 @@ namespace LordeVan.Utilities
                 bitmaptData = topBitmap.LockBits(new Rectangle(0, 0, topBitmap.Width, topBitmap.Height), ImageLockMode.ReadOnly, topBitmap.PixelFormat);
 
                 // Create new image that is blank
-                using (Bitmap newBitmap = new Bitmap(topBitmap.Width, topBitmap.Height, PixelFormat.Format1bppIndexed))
+                newBitmap = new Bitmap(topBitmap.Width, topBitmap.Height, PixelFormat.Format1bppIndexed);
                 {
                     BitmapData newBitmapData = newBitmap.LockBits(new Rectangle(0, 0, newBitmap.Width, newBitmap.Height), ImageLockMode.ReadWrite, PixelFormat.Format1bppIndexed);
 
-                    // Note: We are not really converting this to an indexed format, it just LOOKS like it based on the output images.
                     for (var y = 0; y < topBitmap.Height; y++)
                     {
                         for (var x = 0; x < topBitmap.Width; x++)
@@ -560,14 +559,23 @@ namespace LordeVan.Utilities
                 }
 
                 topBitmap.UnlockBits(bitmaptData);
+                // Only the 32bpp copy made above is disposed here, never the caller's bitmap.
+                if (topBitmap != img)
+                {
+                    topBitmap.Dispose();
+                }
             }
             catch (Exception)
             {
-                topBitmap?.Dispose();
+                if (topBitmap != img)
+                {
+                    topBitmap?.Dispose();
+                }
+                newBitmap?.Dispose();
                 throw;
             }
 
-            return topBitmap;
+            return newBitmap;
         }
 
         /// <summary>
@@ -622,7 +630,7 @@ namespace LordeVan.Utilities
 
 
         /// <summary>
-        /// SVGtoJPG1bpp converts an SVG document to a JPG 1 Bit-per-pixel image.  The JPG is a RGB format.
+        /// SVGtoJPG1bpp converts an SVG document to a JPG of its black and white 1 Bit-per-pixel image.
         /// </summary>
         /// <param name="bytImageBytes">Specifies the image bytes for the image.</param>
         /// <returns>Returns the byte array for the converted image.</returns>
@@ -686,7 +694,7 @@ namespace LordeVan.Utilities
         }
 
         /// <summary>
-        /// SVGtoJPG1bpp converts an SVG document to a JPG 1 Bit-per-pixel image.  The JPG is a RGB format.
+        /// SVGtoJPG1bpp converts an SVG document to a JPG of its black and white 1 Bit-per-pixel image.
         /// </summary>
         /// <param name="strImageString">Specifies the image string for the image.</param>
         /// <returns>Returns the byte array for the converted image.</returns>
