@@ -37,9 +37,9 @@ namespace LordeVan.Utilities.Tests
             }
             using (RegistryKey key = Registry.LocalMachine.CreateSubKey(RegistryPath))
             {
-                foreach (string name in key.GetValueNames())
+                foreach (string name in new[] { "BingMPUsePreferredRoads", "BingMPFerries", "BingMPHighways", "BingMPMajorRoads", "BingMPTollRoads", "BingAvoidHighways", "BingAvoidTolls", "BingMinimizeTolls" })
                 {
-                    key.DeleteValue(name);
+                    key.DeleteValue(name, false);
                 }
             }
         }
