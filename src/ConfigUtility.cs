@@ -239,11 +239,12 @@ namespace LordeVan.Utilities
                 KeyValueConfigurationCollection appSettings = GetAppSettings();
                 if (appSettings != null && appSettings.AllKeys.Contains(key))
                 {
-                    int parsedVal = defaultValue;
-                    // If the value is not a number, TryParse sets parsedVal to 0, not to the
-                    // default. A range that includes 0 therefore accepts a value that could not be
-                    // parsed.
-                    Int32.TryParse(appSettings[key].Value, out parsedVal);
+                    int parsedVal;
+                    // A value that is not a number falls back to the default.
+                    if (!Int32.TryParse(appSettings[key].Value, out parsedVal))
+                    {
+                        parsedVal = defaultValue;
+                    }
                     if (range != null)
                     {
                         // Both range bounds are inclusive. With (0, 120), 120 is accepted and 121

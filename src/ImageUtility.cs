@@ -912,7 +912,7 @@ namespace LordeVan.Utilities
                     }
                     else
                     {
-                        using (ImageMagick.MagickImage image = new ImageMagick.MagickImage(bytImageBytes)) 
+                        using (ImageMagick.MagickImage image = new ImageMagick.MagickImage(bytImageBytes, settings)) 
                         {
                             if (removeTransparency)
                             {

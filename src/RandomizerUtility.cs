@@ -209,10 +209,7 @@ namespace LordeVan.Utilities
                         seg = GetRandomHexString(maxSegLength);
                         break;
                     case MULTI_STRING_TYPE.DECIMAL:
-                        // The int's text is cut to maxSegLength, so this throws when the number
-                        // has fewer characters, e.g. "-4821" is only 5 long; a leading minus sign
-                        // can also land inside the segment.
-                        seg = GetRandomInt().ToString().Substring(0, maxSegLength);
+                        seg = GetRandomDecimalString(maxSegLength);
                         break;
                     case MULTI_STRING_TYPE.STRING:
                         seg = GetRandomString(maxSegLength);

@@ -52,8 +52,8 @@ namespace LordeVan.Utilities.Polygon {
                     returnval[i, 1] = returnval[i, 1].Replace(" ", "");
                     returnval[i, 1] = returnval[i, 1].Replace(",", " ");
                     returnval[i, 1] = returnval[i, 1].Replace('!', ',');
-                    returnval[i, 1] = returnval[i, 1].TrimEnd(',');
                     returnval[i, 1] = returnval[i, 1].Trim();
+                    returnval[i, 1] = returnval[i, 1].TrimEnd(',');
                 }
                 return returnval;
             } catch (Exception e) {

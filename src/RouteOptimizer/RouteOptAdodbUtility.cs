@@ -307,7 +307,7 @@ namespace LordeVan.Utilities.RouteOptimizer
             order.sequence = recordSet.Fields["Sequence"].Value;
             order.address = recordSet.Fields["address"].Value;
             order.time = recordSet.Fields["time"].Value;
-            order.eta = recordSet.Fields["ETA"].Value;
+            order.eta = recordSet.Fields["ETA"].Value is DBNull ? null : recordSet.Fields["ETA"].Value;
         }
 
         private ADODB.Recordset MapOptimizableOrdersToRecordSet(OptimizableStops orders, int driverId)

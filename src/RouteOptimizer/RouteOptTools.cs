@@ -233,21 +233,20 @@ namespace LordeVan.Utilities.RouteOptimizer {
         }
 
         /// <summary>
-        /// Returns true if a has a later arrival time, or else a later departure time, or else a
-        /// description that sorts higher ordinally. Because each test can return true on its own, a
-        /// may count as after b and b as after a at the same time. The result then depends on list
-        /// order.
+        /// Returns true if a has a later arrival time, or else (arrival times equal or missing) a
+        /// later departure time, or else (both equal or missing) a description that sorts higher
+        /// ordinally.
         /// </summary>
         private static bool IsAfter(this StopConfigurationRequest a, StopConfigurationRequest b) {
             if (a.requestedArrivalTime != null && b.requestedArrivalTime != null) {
-                if (a.requestedArrivalTime.Value > b.requestedArrivalTime.Value) {
-                    return true;
+                if (a.requestedArrivalTime.Value != b.requestedArrivalTime.Value) {
+                    return a.requestedArrivalTime.Value > b.requestedArrivalTime.Value;
                 }
             }
 
             if (a.requestedDepartureTime != null && b.requestedDepartureTime != null) {
-                if (a.requestedDepartureTime.Value > b.requestedDepartureTime.Value) {
-                    return true;
+                if (a.requestedDepartureTime.Value != b.requestedDepartureTime.Value) {
+                    return a.requestedDepartureTime.Value > b.requestedDepartureTime.Value;
                 }
             }
 

@@ -143,6 +143,12 @@ namespace LordeVan.Utilities.Tests
                 Assert.Equal(new uint[] { 10, 12 }, new[] { stacked.Width, stacked.Height });
                 Assert.Equal(new uint[] { 20, 6 }, new[] { sideBySide.Width, sideBySide.Height });
             }
+            byte[] svg = Encoding.ASCII.GetBytes("<svg xmlns=\"http://www.w3.org/2000/svg\" width=\"30\" height=\"20\"><rect width=\"30\" height=\"20\"/></svg>");
+            using (var plain = new MagickImage(_images.ConvertImageType(svg, "png")))
+            using (var dense = new MagickImage(_images.ConvertImageType(svg, "png", 192)))
+            {
+                Assert.Equal(new[] { plain.Width * 2, plain.Height * 2 }, new[] { dense.Width, dense.Height });
+            }
 
             Assert.Null(_images.ConvertImageType(new byte[0], "png"));
             Assert.Null(_images.ConvertImageType(png, ""));

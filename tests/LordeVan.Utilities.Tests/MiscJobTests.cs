@@ -59,7 +59,7 @@ namespace LordeVan.Utilities.Tests
         {
             string kml = "<kml xmlns=\"http://www.opengis.net/kml/2.2\"><Document>" +
                          "<Placemark><name>North</name><Polygon><outerBoundaryIs><LinearRing><coordinates>\n1.5,2.5,0 3,4,0\n</coordinates></LinearRing></outerBoundaryIs></Polygon></Placemark>" +
-                         "<Placemark><name>South</name><Polygon><outerBoundaryIs><LinearRing><coordinates>-7.25,8,0.0 9,-10,0</coordinates></LinearRing></outerBoundaryIs></Polygon></Placemark>" +
+                         "<Placemark><name>South</name><Polygon><outerBoundaryIs><LinearRing><coordinates>\n\t\t\t\t-7.25,8,0.0 9,-10,0 \n\t\t\t</coordinates></LinearRing></outerBoundaryIs></Polygon></Placemark>" +
                          "</Document></kml>";
 
             string[,] polygons = new SpatialUtility().ParseKml(kml);

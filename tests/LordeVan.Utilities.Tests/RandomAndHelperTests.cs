@@ -42,7 +42,7 @@ namespace LordeVan.Utilities.Tests
             }
             Assert.Matches("^[0-9A-F]{8}(-[0-9A-F]{8}){3}$", RandomizerUtility.GenerateMultiSegmentString(4, 8, "-", RandomizerUtility.MULTI_STRING_TYPE.HEX));
             Assert.Matches("^[A-Za-z0-9]{3}/[A-Za-z0-9]{3}$", RandomizerUtility.GenerateMultiSegmentString(2, 3, "/", RandomizerUtility.MULTI_STRING_TYPE.STRING));
-            Assert.Throws<ArgumentOutOfRangeException>(() => RandomizerUtility.GenerateMultiSegmentString(1, 12, "-", RandomizerUtility.MULTI_STRING_TYPE.DECIMAL));
+            Assert.Matches("^[0-9]{12}(-[0-9]{12}){2}$", RandomizerUtility.GenerateMultiSegmentString(3, 12, "-", RandomizerUtility.MULTI_STRING_TYPE.DECIMAL));
             Assert.EndsWith("@company.example", RandomizerUtility.GetRandomEmail(5));
             Assert.Equal(11, RandomizerUtility.GetRandomEmail(5).IndexOf('@') + 6);
             Assert.Equal(16, RandomizerUtility.GetRandomBytes(16).Length);

@@ -75,18 +75,20 @@ namespace LordeVan.Utilities.Tests
         [Fact]
         public void OptimizeRouteStopsForDriverOrdersTheDriversStops()
         {
+            DateTime yesterday = DateTime.Today.AddDays(-1).AddHours(10.5);
             var stops = new OptimizableStops
             {
                 new OptimizableStop { id = 5, stopType = "stop", lat = 45.60, lon = -73.57, address = "far", time = "10:00" },
                 new OptimizableStop { id = 6, stopType = "start", lat = 45.50, lon = -73.57, address = "depot", time = "8:00" },
-                new OptimizableStop { id = 7, stopType = "stop", lat = 45.51, lon = -73.57, address = "near", time = "9:00" }
+                new OptimizableStop { id = 7, stopType = "stop", lat = 45.51, lon = -73.57, address = "near", time = "9:00" },
+                new OptimizableStop { id = 8, stopType = "stop", lat = 45.52, lon = -73.57, address = "missed", time = "9:30", from = yesterday.AddMinutes(-30), to = yesterday }
             };
 
             OptimizableStops result = _optimizer.OptimizeRouteStopsForDriver(stops, 9, "R7");
 
-            Assert.Equal(RouteOptTools.OptStatus.SUCCESS, result.optimizationStatus);
-            Assert.Equal(new[] { "depot", "near", "far" }, result.OrderBy(s => s.sequence).Select(s => s.address));
-            Assert.All(result, s => Assert.NotNull(s.eta));
+            Assert.Equal(RouteOptTools.OptStatus.WARN, result.optimizationStatus);
+            Assert.Equal(new[] { "depot", "near", "far", "missed" }, result.OrderBy(s => s.sequence).Select(s => s.address));
+            Assert.Equal(new[] { "missed" }, result.Where(s => s.eta == null).Select(s => s.address));
         }
 
         [Fact]
@@ -128,17 +130,20 @@ namespace LordeVan.Utilities.Tests
         [Fact]
         public void OnDemandOrdersForDriverComeBackInServiceOrder()
         {
+            DateTime yesterday = DateTime.Today.AddDays(-1).AddHours(10.5);
             var stops = new OptimizableStops
             {
                 new OptimizableStop { id = 12, stopType = "D", lat = 45.51, lon = -73.57, address = "drop 12", time = "9:00" },
                 new OptimizableStop { id = 0, stopType = "S", lat = 45.50, lon = -73.57, address = "driver", time = "8:00" },
-                new OptimizableStop { id = 12, stopType = "P", lat = 45.58, lon = -73.57, address = "pick 12", time = "9:00" }
+                new OptimizableStop { id = 12, stopType = "P", lat = 45.58, lon = -73.57, address = "pick 12", time = "9:00" },
+                new OptimizableStop { id = 14, stopType = "P", lat = 45.52, lon = -73.57, address = "pick 14", time = "9:00", from = yesterday.AddMinutes(-30), to = yesterday },
+                new OptimizableStop { id = 14, stopType = "D", lat = 45.53, lon = -73.57, address = "drop 14", time = "9:00", from = yesterday.AddMinutes(-30), to = yesterday }
             };
 
             OptimizableStops result = _optimizer.OptimizeActiveOnDemandOrdersForDriver(stops, 9, 3);
 
-            Assert.Equal(RouteOptTools.OptStatus.SUCCESS, result.optimizationStatus);
-            Assert.Equal(new[] { "driver", "pick 12", "drop 12" }, result.OrderBy(s => s.sequence).Select(s => s.address));
+            Assert.Equal(RouteOptTools.OptStatus.WARN, result.optimizationStatus);
+            Assert.Equal(new[] { "driver", "pick 12", "drop 12" }, result.Where(s => s.eta != null).OrderBy(s => s.sequence).Select(s => s.address));
             Assert.All(result, s => Assert.Equal(3, s.driverId));
         }
 
@@ -195,16 +200,16 @@ namespace LordeVan.Utilities.Tests
             DateTime nine = DateTime.Today.AddHours(9);
             var stops = new List<StopConfigurationRequest>
             {
-                RouteOptTools.StopConfigHelper("late start", 1, 1, true, false, requestedArrivalTime: nine.AddHours(1)),
-                RouteOptTools.StopConfigHelper("early start", 1, 1, true, false, requestedArrivalTime: nine),
-                RouteOptTools.StopConfigHelper("early end", 1, 1, false, true, requestedArrivalTime: nine.AddHours(2)),
-                RouteOptTools.StopConfigHelper("late end", 1, 1, false, true, requestedArrivalTime: nine.AddHours(3))
+                RouteOptTools.StopConfigHelper("9", 1, 1, true, false, requestedArrivalTime: nine),
+                RouteOptTools.StopConfigHelper("12", 1, 1, true, false, requestedArrivalTime: nine.AddHours(1)),
+                RouteOptTools.StopConfigHelper("104", 1, 1, false, true, requestedArrivalTime: nine.AddHours(3)),
+                RouteOptTools.StopConfigHelper("31", 1, 1, false, true, requestedArrivalTime: nine.AddHours(2))
             };
 
             RouteOptTools.RemoveExtraStartAndEndStops(stops);
 
-            Assert.Equal(new[] { "early start" }, stops.Where(s => s.isStartOfRoute).Select(s => s.description));
-            Assert.Equal(new[] { "late end" }, stops.Where(s => s.isEndOfRoute).Select(s => s.description));
+            Assert.Equal(new[] { "9" }, stops.Where(s => s.isStartOfRoute).Select(s => s.description));
+            Assert.Equal(new[] { "104" }, stops.Where(s => s.isEndOfRoute).Select(s => s.description));
 
             List<StopConfigurationRequest> pair = RouteOptTools.GetOnDemandStops("P1", 1, 2, null, null, "D1", 3, 4, null, null, 10, 5, 2, 1);
             Assert.Equal(pair[0].id, pair[1].dependentUponStop);

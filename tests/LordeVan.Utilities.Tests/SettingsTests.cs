@@ -55,7 +55,7 @@ namespace LordeVan.Utilities.Tests
             Assert.True(ConfigUtility.getConfigSetting("TestBadFlag", true));
             Assert.Equal(120, ConfigUtility.getConfigSetting("TestNumber", 7, Tuple.Create(0, 120)));
             Assert.Equal(7, ConfigUtility.getConfigSetting("TestTooBig", 7, Tuple.Create(0, 120)));
-            Assert.Equal(0, ConfigUtility.getConfigSetting("TestNotANumber", 7, Tuple.Create(0, 120)));
+            Assert.Equal(7, ConfigUtility.getConfigSetting("TestNotANumber", 7, Tuple.Create(0, 120)));
             Assert.Equal(10, ConfigUtility.GetMaxAllowedStopsForOptimization());
             Assert.Equal(40, ConfigUtility.GetMaxAllowedOrdersForOptimization());
         }
