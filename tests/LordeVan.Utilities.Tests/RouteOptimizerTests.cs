@@ -34,6 +34,7 @@ namespace LordeVan.Utilities.Tests
             DataTypeEnum.adDate, DataTypeEnum.adVarChar, DataTypeEnum.adInteger, DataTypeEnum.adVarChar, DataTypeEnum.adVarChar
         };
 
+        private static readonly DateTime Yesterday = DateTime.Today.AddDays(-1).AddHours(10.5);
         private readonly RouteOptAdodbUtility _optimizer;
 
         public RouteOptimizerTests(RouteServiceFixture fixture)
@@ -75,13 +76,12 @@ namespace LordeVan.Utilities.Tests
         [Fact]
         public void OptimizeRouteStopsForDriverOrdersTheDriversStops()
         {
-            DateTime yesterday = DateTime.Today.AddDays(-1).AddHours(10.5);
             var stops = new OptimizableStops
             {
                 new OptimizableStop { id = 5, stopType = "stop", lat = 45.60, lon = -73.57, address = "far", time = "10:00" },
                 new OptimizableStop { id = 6, stopType = "start", lat = 45.50, lon = -73.57, address = "depot", time = "8:00" },
                 new OptimizableStop { id = 7, stopType = "stop", lat = 45.51, lon = -73.57, address = "near", time = "9:00" },
-                new OptimizableStop { id = 8, stopType = "stop", lat = 45.52, lon = -73.57, address = "missed", time = "9:30", from = yesterday.AddMinutes(-30), to = yesterday }
+                new OptimizableStop { id = 8, stopType = "stop", lat = 45.52, lon = -73.57, address = "missed", time = "9:30", from = Yesterday.AddMinutes(-30), to = Yesterday }
             };
 
             OptimizableStops result = _optimizer.OptimizeRouteStopsForDriver(stops, 9, "R7");
@@ -94,9 +94,8 @@ namespace LordeVan.Utilities.Tests
         [Fact]
         public void AStopWhoseWindowHasPassedIsLeftOutWithAWarning()
         {
-            DateTime yesterday = DateTime.Today.AddDays(-1).AddHours(10.5);
             Recordset stops = TestSupport.Recordset(RouteFields, RouteTypes,
-                RouteStop(1, 45.50, "start"), RouteStop(2, 45.52, "stop", yesterday), RouteStop(3, 45.53, "stop"));
+                RouteStop(1, 45.50, "start"), RouteStop(2, 45.52, "stop", Yesterday), RouteStop(3, 45.53, "stop"));
 
             OptimizationSolution solution = _optimizer.OptimizeRouteStops(stops, 9);
 
@@ -130,14 +129,13 @@ namespace LordeVan.Utilities.Tests
         [Fact]
         public void OnDemandOrdersForDriverComeBackInServiceOrder()
         {
-            DateTime yesterday = DateTime.Today.AddDays(-1).AddHours(10.5);
             var stops = new OptimizableStops
             {
                 new OptimizableStop { id = 12, stopType = "D", lat = 45.51, lon = -73.57, address = "drop 12", time = "9:00" },
                 new OptimizableStop { id = 0, stopType = "S", lat = 45.50, lon = -73.57, address = "driver", time = "8:00" },
                 new OptimizableStop { id = 12, stopType = "P", lat = 45.58, lon = -73.57, address = "pick 12", time = "9:00" },
-                new OptimizableStop { id = 14, stopType = "P", lat = 45.52, lon = -73.57, address = "pick 14", time = "9:00", from = yesterday.AddMinutes(-30), to = yesterday },
-                new OptimizableStop { id = 14, stopType = "D", lat = 45.53, lon = -73.57, address = "drop 14", time = "9:00", from = yesterday.AddMinutes(-30), to = yesterday }
+                new OptimizableStop { id = 14, stopType = "P", lat = 45.52, lon = -73.57, address = "pick 14", time = "9:00", from = Yesterday.AddMinutes(-30), to = Yesterday },
+                new OptimizableStop { id = 14, stopType = "D", lat = 45.53, lon = -73.57, address = "drop 14", time = "9:00", from = Yesterday.AddMinutes(-30), to = Yesterday }
             };
 
             OptimizableStops result = _optimizer.OptimizeActiveOnDemandOrdersForDriver(stops, 9, 3);
