@@ -80,6 +80,7 @@ namespace PlugNPayGatewayStandIn
                             .Select(kv => HttpUtility.UrlEncode(kv.Key) + "=" + HttpUtility.UrlEncode(kv.Value)));
                     }
                     byte[] bytes = Encoding.UTF8.GetBytes(answer);
+                    response.KeepAlive = false;
                     response.ContentType = "text/plain";
                     response.ContentLength64 = bytes.Length;
                     response.OutputStream.Write(bytes, 0, bytes.Length);
