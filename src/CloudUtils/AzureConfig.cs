@@ -2,8 +2,10 @@ using LordeVan.Utilities.JavaScript;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
+using System.Data.Common;
 using System.Runtime.InteropServices;
 using System.Runtime.Serialization;
+using System.Text;
 
 namespace LordeVan.Utilities.CloudUtils
 {
@@ -57,10 +59,12 @@ namespace LordeVan.Utilities.CloudUtils
                     if (!string.IsNullOrEmpty(pass))
                     {
                         pass = EncryptionHelper.DecryptData(pass);
-                        // Appended unquoted, so the password becomes the last key/value pair of
-                        // the connection string.
-                        i.dotNetDbConnectionString += ";Password=" + pass;
-                        i.vb6DbConnectionString += ";Password=" + pass;
+                        // The password becomes the last key/value pair of the connection string,
+                        // quoted when it holds a character such as ';' that the string would split on.
+                        var password = new StringBuilder();
+                        DbConnectionStringBuilder.AppendKeyValuePair(password, "Password", pass);
+                        i.dotNetDbConnectionString += ";" + password;
+                        i.vb6DbConnectionString += ";" + password;
                     }
                 }
                 catch 

@@ -90,11 +90,12 @@ namespace LordeVan.Utilities.CloudUtils
             // Only the bare file name is sent; the directory part is dropped.
             fileName = Path.GetFileName(fileName);
             // Names longer than 50 characters are cut while keeping the extension: a 60-character
-            // name ending ".pdf" keeps its first 46 characters plus ".pdf".
+            // name ending ".pdf" keeps its first 46 characters plus ".pdf". An extension longer
+            // than 50 characters is not kept, and the name is cut at 50.
             if (fileName.Length > 50)
             {
                 int dot = fileName.LastIndexOf('.');
-                var ext = dot >= 0 ? fileName.Substring(dot) : string.Empty;
+                var ext = dot >= 0 && fileName.Length - dot <= 50 ? fileName.Substring(dot) : string.Empty;
                 fileName = fileName.Substring(0,50 - ext.Length) + ext;
             }
             byte[] b0 = new byte[] { Convert.ToByte(autoSaveAndLaunch) };
