@@ -237,8 +237,8 @@ namespace LordeVan.Utilities
                     {
                         // Contains here is LINQ on the string array, so it tests for a field that
                         // equals "Invoice" exactly, not a substring. The row must also have at
-                        // least ten fields, or invoiceLine[9] throws.
-                        if (lines[i].Contains("Invoice"))
+                        // least six fields; a row without the tenth field has a total of 0.
+                        if (lines[i].Length > 5 && lines[i].Contains("Invoice"))
                         {
                             string[] invoiceLine = lines[i];
                             int custid;
@@ -250,7 +250,7 @@ namespace LordeVan.Utilities
                             {
                                 double total;
                                 //the 9th field seems to have the invoice total in it. check all combinations though
-                                Double.TryParse(invoiceLine[9], out total);
+                                Double.TryParse(invoiceLine.Length > 9 ? invoiceLine[9] : null, out total);
                                 if (returnDict.ContainsKey(custid))
                                 {
                                     returnDict[custid] += total;

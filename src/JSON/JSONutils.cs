@@ -72,8 +72,8 @@ namespace LordeVan.Utilities.JSON
         public string getDictionaryValue(string key)
         {
             // A missing key throws KeyNotFoundException. Check for the key first if it may be
-            // absent.
-            string value = dictionary[key].ToString();
+            // absent. A null value comes back as null.
+            string value = dictionary[key];
             return value;
         }
 
@@ -107,7 +107,7 @@ namespace LordeVan.Utilities.JSON
             {
                 // An empty recordset leaves json as string.Empty. The RDI methods return null in
                 // the same case, so callers must handle both.
-                if (rs.BOF == false && rs.EOF == false)
+                if (!(rs.BOF && rs.EOF))
                 {
                     StringBuilder sb = new StringBuilder();
 
@@ -262,7 +262,7 @@ namespace LordeVan.Utilities.JSON
 
             try
             {
-                if (rs.BOF == false && rs.EOF == false)
+                if (!(rs.BOF && rs.EOF))
                 {
                     StringBuilder sb = new StringBuilder();
 
@@ -328,7 +328,7 @@ namespace LordeVan.Utilities.JSON
 
             try
             {
-                if (rs.BOF == false && rs.EOF == false)
+                if (!(rs.BOF && rs.EOF))
                 {
                     StringBuilder sb = new StringBuilder();
 

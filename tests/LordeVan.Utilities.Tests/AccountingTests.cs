@@ -17,6 +17,8 @@ namespace LordeVan.Utilities.Tests
             ",Invoice,11/20/2025,1004,,Acme 22,,,,75.00\n" +
             "Total 31 - 60,,,,,,,,,75.00\n" +
             "61 - 90\n" +
+            // An empty total leaves the row one field short.
+            ",Invoice,10/01/2025,1006,,Acme 22,,,\n" +
             "Total 61 - 90,,,,,,,,,0.00\n" +
             "> 90\n" +
             ",Invoice,08/01/2025,1005,,Bolt 23,,,,10.00\n";
@@ -36,6 +38,7 @@ namespace LordeVan.Utilities.Tests
             Assert.Equal(22, (int)rs.Fields["custid"].Value);
             Assert.Equal(25.5m, (decimal)rs.Fields["invoices0to30"].Value);
             Assert.Equal(75m, (decimal)rs.Fields["invoices31to60"].Value);
+            Assert.Equal(0m, (decimal)rs.Fields["invoices61to90"].Value);
             rs.MoveNext();
             Assert.Equal(23, (int)rs.Fields["custid"].Value);
             Assert.Equal(10m, (decimal)rs.Fields["invoicesOver90"].Value);

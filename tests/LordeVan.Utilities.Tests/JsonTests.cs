@@ -26,10 +26,11 @@ namespace LordeVan.Utilities.Tests
             Assert.Equal("{\"a\":\"1\",\"b\":\"2\"}", json.DictionaryToJSON());
             Assert.Throws<ArgumentException>(() => json.addDictionaryPair("a", "3"));
 
-            json.JSONtoDictionary("{\"x\":\"9\",\"y\":\"8\",\"z\":\"7\"}");
+            json.JSONtoDictionary("{\"x\":\"9\",\"y\":\"8\",\"z\":null}");
             Assert.Equal(3, json.getDictionaryCount());
             Assert.Equal("y", json.getDictionaryValueByIndex(1));
             Assert.Equal("8", json.getDictionaryValue("y"));
+            Assert.Null(json.getDictionaryValue("z"));
 
             json.resetDictionary();
             Assert.Equal("{}", json.DictionaryToJSON());
@@ -42,6 +43,8 @@ namespace LordeVan.Utilities.Tests
             var rs = json.JSONtoMiscData("{\"A\":\"1\",\"skip\":\"\",\"inner\":{\"B\":2,\"C\":true}}");
 
             Assert.Equal(3, rs.RecordCount);
+            Assert.Equal("{\"A\":\"1\",\"B\":\"2\",\"C\":\"True\"}", json.MiscDatatoJSON(rs));
+            // The first conversion left the cursor at EOF.
             Assert.Equal("{\"A\":\"1\",\"B\":\"2\",\"C\":\"True\"}", json.MiscDatatoJSON(rs));
         }
 
@@ -64,7 +67,9 @@ namespace LordeVan.Utilities.Tests
             string input = "[{\"label\":\"Signed\",\"eventType\":\"POD\",\"fieldType\":\"text\",\"value\":\"J. Smith\",\"updatedBy\":\"driver7\",\"updatedWhen\":\"2026-01-05 10:15\"}," +
                            "{\"label\":\"Temp\",\"Label\":\"ignored\",\"eventType\":\"READ\",\"value\":\"\"}]";
 
-            string output = json.RDItoJSON(json.JSONtoRDI(input));
+            ADODB.Recordset rs = json.JSONtoRDI(input);
+            json.RDItoJSON(rs);
+            string output = json.RDItoJSON(rs);
 
             Assert.Equal("[{\"label\":\"Signed\",\"eventType\":\"POD\",\"fieldType\":\"text\",\"value\":\"J. Smith\",\"updatedBy\":\"driver7\",\"updatedWhen\":\"2026-01-05 10:15\"}," +
                          "{\"label\":\"Temp\",\"eventType\":\"READ\",\"fieldType\":null,\"value\":null,\"updatedBy\":null,\"updatedWhen\":null}]", output);
@@ -76,7 +81,9 @@ namespace LordeVan.Utilities.Tests
             var json = new JSONutils();
             string input = "[{\"label\":\"Arrived\",\"eventType\":\"ARR\",\"fieldType\":\"time\",\"value\":\"10:15\",\"updatedBy\":\"driver7\",\"updatedWhen\":\"2026-01-05\",\"StopType\":\"P\"}]";
 
-            Assert.Equal(input, json.RDItoJSONRouted(json.JSONtoRDIRouted(input)));
+            ADODB.Recordset rs = json.JSONtoRDIRouted(input);
+            Assert.Equal(input, json.RDItoJSONRouted(rs));
+            Assert.Equal(input, json.RDItoJSONRouted(rs));
         }
 
         [Fact]
