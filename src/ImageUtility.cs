@@ -187,12 +187,18 @@ namespace LordeVan.Utilities
                             // background, so transparent areas become white.
                             if (blnAllowTransparency)
                             {
-                                svgDocument.Draw().Save(svgByteStream, ImageFormat.Bmp);
-                                result = svgByteStream.GetBuffer();
+                                using (Bitmap drawing = svgDocument.Draw())
+                                {
+                                    drawing.Save(svgByteStream, ImageFormat.Bmp);
+                                }
+                                result = svgByteStream.ToArray();
                             }
                             else
                             {
-                                svgDocument.Draw().Save(svgByteStream, ImageFormat.Png);
+                                using (Bitmap drawing = svgDocument.Draw())
+                                {
+                                    drawing.Save(svgByteStream, ImageFormat.Png);
+                                }
 
                                 using (Bitmap converedImage = new Bitmap(svgByteStream))
                                 {
@@ -206,7 +212,7 @@ namespace LordeVan.Utilities
                                             using (MemoryStream bmpStream = new MemoryStream())
                                             {
                                                 bmp.Save(bmpStream, ImageFormat.Bmp);
-                                                result = bmpStream.GetBuffer();
+                                                result = bmpStream.ToArray();
                                             }
                                         }
                                     }
@@ -300,7 +306,10 @@ namespace LordeVan.Utilities
                     {
                         using (MemoryStream svgByteStream = new MemoryStream())
                         {
-                            svgDocument.Draw().Save(svgByteStream, ImageFormat.Png);
+                            using (Bitmap drawing = svgDocument.Draw())
+                            {
+                                drawing.Save(svgByteStream, ImageFormat.Png);
+                            }
 
                             using (Bitmap converedImage = new Bitmap(svgByteStream))
                             {
@@ -314,7 +323,7 @@ namespace LordeVan.Utilities
                                         using (MemoryStream jpgStream = new MemoryStream())
                                         {
                                             bmp.Save(jpgStream, ImageFormat.Jpeg);
-                                            result = jpgStream.GetBuffer();
+                                            result = jpgStream.ToArray();
                                         }
                                     }
                                 }
@@ -366,7 +375,7 @@ namespace LordeVan.Utilities
                             using (MemoryStream jpgStream = new MemoryStream())
                             {
                                 converedImage.Save(jpgStream, ImageFormat.Jpeg);
-                                result = jpgStream.GetBuffer();
+                                result = jpgStream.ToArray();
                                 done = true;
                             }
                         }
@@ -665,7 +674,7 @@ namespace LordeVan.Utilities
                                     using (MemoryStream jpegImageBytes = new MemoryStream())
                                     {
                                         image1Bpp.Save(jpegImageBytes, myImageCodecInfo, encoderParameters);
-                                        result = jpegImageBytes.GetBuffer();
+                                        result = jpegImageBytes.ToArray();
                                         done = true;
                                     }
                                 }
@@ -816,7 +825,7 @@ namespace LordeVan.Utilities
                 using (var ms = new MemoryStream())
                 {
                     bitmap.Save(ms, ImageFormat.Bmp);
-                    result = ms.GetBuffer();
+                    result = ms.ToArray();
                 }
             }
             catch (Exception)
@@ -883,7 +892,7 @@ namespace LordeVan.Utilities
                                         // name that is not a MagickFormat member throws, and that
                                         // exception is logged and rethrown below.
                                         output.Write(stream, (MagickFormat)Enum.Parse(typeof(MagickFormat), formatName.Replace(".", ""), true));
-                                        result = stream.GetBuffer();
+                                        result = stream.ToArray();
                                         done = true;
                                     }
                                 }
@@ -903,7 +912,7 @@ namespace LordeVan.Utilities
                                     using (MemoryStream stream = new MemoryStream())
                                     {
                                         output.Write(stream, (MagickFormat)Enum.Parse(typeof(MagickFormat), formatName.Replace(".", ""), true));
-                                        result = stream.GetBuffer();
+                                        result = stream.ToArray();
                                         done = true;
                                     }
                                 }
@@ -925,7 +934,7 @@ namespace LordeVan.Utilities
                             using (MemoryStream stream = new MemoryStream())
                             {
                                 image.Write(stream, (MagickFormat)Enum.Parse(typeof(MagickFormat), formatName.Replace(".", ""), true));
-                                result = stream.GetBuffer();
+                                result = stream.ToArray();
                                 done = true;
                             }
                         }
@@ -976,7 +985,9 @@ namespace LordeVan.Utilities
             byte[] result;
 
             // Both inputs are decoded into bitmaps, watermarked, and then returned as BMP bytes.
-            using (var wmResult = WatermarkImage(ByteArrayToBitmap(mainImage), ByteArrayToBitmap(waterMark), opacity))
+            using (var mainBitmap = ByteArrayToBitmap(mainImage))
+            using (var waterMarkBitmap = ByteArrayToBitmap(waterMark))
+            using (var wmResult = WatermarkImage(mainBitmap, waterMarkBitmap, opacity))
             {
                 result = BitmapToByteArray(wmResult);
             }
@@ -1459,11 +1470,11 @@ namespace LordeVan.Utilities
         /// <returns>image</returns>
         public static Image ByteArrayToImage(byte[] imageBytes)
         {
-            using (MemoryStream ms = new MemoryStream(imageBytes))
-            {
-                Image returnImage = Image.FromStream(ms);
-                return returnImage;
-            }
+            // The stream is not disposed here because a GDI+ image read from a stream needs that
+            // stream for as long as the image is in use.
+            MemoryStream ms = new MemoryStream(imageBytes);
+            Image returnImage = Image.FromStream(ms);
+            return returnImage;
         }
     }
 }

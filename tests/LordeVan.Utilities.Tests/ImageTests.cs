@@ -49,7 +49,9 @@ namespace LordeVan.Utilities.Tests
                 Assert.Equal(Color.FromArgb(255, 0, 0).ToArgb(), flat.GetPixel(5, 10).ToArgb());
                 Assert.Equal(Color.White.ToArgb(), flat.GetPixel(30, 10).ToArgb());
             }
-            using (Bitmap kept = Decode(_images.SVGtoBMP(Encoding.UTF8.GetBytes(Svg))))
+            byte[] bmp = _images.SVGtoBMP(Encoding.UTF8.GetBytes(Svg));
+            Assert.Equal(bmp.Length, BitConverter.ToInt32(bmp, 2));
+            using (Bitmap kept = Decode(bmp))
             {
                 Assert.Equal(new Size(40, 20), kept.Size);
                 Assert.NotEqual(Color.White.ToArgb(), kept.GetPixel(30, 10).ToArgb());
@@ -122,6 +124,7 @@ namespace LordeVan.Utilities.Tests
 
             byte[] gif = _images.ConvertImageType(png, ".gif");
             Assert.Equal("GIF8", Encoding.ASCII.GetString(gif, 0, 4));
+            Assert.Equal(0x3B, gif[gif.Length - 1]);
             string base64 = _images.ConvertImageType(Convert.ToBase64String(png), "BMP");
             Assert.Equal("BM", Encoding.ASCII.GetString(Convert.FromBase64String(base64), 0, 2));
 
