@@ -253,9 +253,7 @@ namespace LordeVan.Utilities
         /// <returns>Randomized byte array</returns>
         public static byte[] GetRandomBytes(int n)
         {
-            // A new Random seeded from the clock; calls made close together can return identical
-            // bytes.
-            Random rand = new Random();
+            Random rand = random;
 
             byte[] data = new byte[n];
 
@@ -270,7 +268,7 @@ namespace LordeVan.Utilities
         /// <returns></returns>
         public static long GetRandomLong()
         {
-            Random rand = new Random();
+            Random rand = random;
 
             byte[] data = new byte[8];
 
@@ -291,12 +289,12 @@ namespace LordeVan.Utilities
         /// <returns>Randomized TimeSpan</returns>
         public static TimeSpan GetRandomTimeSpan(bool includeHours = true, bool includeMinutes = true, bool includeSeconds = true, bool includeMilliSeconds = true)
         {
-            // The upper bounds are exclusive, so hours go up to 22, minutes and seconds up to 58
-            // and milliseconds up to 998.
-            int hours = includeHours == true ? GetRandomInt(0, 23) : 0;
-            int minutes = includeMinutes == true ? GetRandomInt(0, 59) : 0;
-            int seconds = includeSeconds == true ? GetRandomInt(0, 59) : 0;
-            int milliSeconds = includeMilliSeconds == true ? GetRandomInt(0, 999) : 0;
+            // The upper bounds are exclusive, so hours go up to 23, minutes and seconds up to 59
+            // and milliseconds up to 999.
+            int hours = includeHours == true ? GetRandomInt(0, 24) : 0;
+            int minutes = includeMinutes == true ? GetRandomInt(0, 60) : 0;
+            int seconds = includeSeconds == true ? GetRandomInt(0, 60) : 0;
+            int milliSeconds = includeMilliSeconds == true ? GetRandomInt(0, 1000) : 0;
 
             return new TimeSpan(0, hours, minutes, seconds, milliSeconds);
         }

@@ -131,14 +131,12 @@ namespace LordeVan.Utilities.Mapping
             string strMinorRoads = null;
             string strTollRoads = null;
 
-            // CreateSubKey creates the key if it is absent, so an empty key gives null for every
-            // value rather than a missing key.
-            using (Microsoft.Win32.RegistryKey objRegSubKey = Microsoft.Win32.Registry.LocalMachine.CreateSubKey(REGISTRY_ROOT_PATH))
+            // The key is opened read-only; when it is absent every value stays null.
+            using (Microsoft.Win32.RegistryKey objRegSubKey = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(REGISTRY_ROOT_PATH))
             {
                 if (objRegSubKey != null)
                 {
-                    // Each value is cast to string. If a read fails, the values not yet read stay
-                    // null and are handled below as missing.
+                    // Each value is cast to string, so a value not stored as text throws.
                     try
                     {
                         strSettingValue = (string)objRegSubKey.GetValue("BingMPUsePreferredRoads");
@@ -150,7 +148,7 @@ namespace LordeVan.Utilities.Mapping
                     }
                     catch (Exception ex)
                     {
-                        new Exception("Error reading preferred roads settings from the registry: " + ex.Message, ex);
+                        throw new Exception("Error reading preferred roads settings from the registry: " + ex.Message, ex);
                     }
                     finally
                     {

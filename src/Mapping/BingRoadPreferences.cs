@@ -20,7 +20,8 @@ namespace LordeVan.Utilities.Mapping
 
         /// <summary>
         /// Returns "" when no flag is set or the key cannot be opened. Otherwise it returns a
-        /// fragment starting with "&amp;" that can be appended to an existing query string.
+        /// fragment starting with "&amp;" that can be appended to an existing query string. A flag
+        /// that is not stored as text throws.
         /// </summary>
         public static string GetAvoidSettingsFromRegistry()
         {
@@ -35,7 +36,7 @@ namespace LordeVan.Utilities.Mapping
             List<string> lstValues = new List<string>();
             string strAvoidValues = "";
 
-            using (Microsoft.Win32.RegistryKey objRegSubKey = Microsoft.Win32.Registry.LocalMachine.CreateSubKey(REGISTRY_ROOT_PATH))
+            using (Microsoft.Win32.RegistryKey objRegSubKey = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(REGISTRY_ROOT_PATH))
             {
                 if (objRegSubKey != null)
                 {
@@ -48,7 +49,7 @@ namespace LordeVan.Utilities.Mapping
                     }
                     catch (Exception ex)
                     {
-                        new Exception("Error reading preferred roads settings from the registry: " + ex.Message, ex);
+                        throw new Exception("Error reading preferred roads settings from the registry: " + ex.Message, ex);
                     }
                     finally
                     {

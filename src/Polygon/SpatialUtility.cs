@@ -38,17 +38,16 @@ namespace LordeVan.Utilities.Polygon {
                 }
                 string[,] returnval = new string[rootNode1.Count, 2];
                 for (int i = 0; i < rootNode1.Count; i++) {
-                    // Throws if a placemark has no name element or an empty name. The outer catch
-                    // wraps that exception.
-                    returnval[i, 0] = rootNode1[i].SelectSingleNode("x:name", nsmgr).FirstChild.Value;
+                    // A placemark with no name element or an empty name gets an empty name.
+                    returnval[i, 0] = rootNode1[i].SelectSingleNode("x:name", nsmgr)?.FirstChild?.Value ?? string.Empty;
                     returnval[i, 1] = rootNode1[i].SelectSingleNode("x:Polygon/x:outerBoundaryIs/x:LinearRing/x:coordinates", nsmgr).FirstChild.Value;
 
-                    // Removes altitude values made only of zeros and dots, marking each tuple end
-                    // with "!". The result is "lon lat" pairs separated by commas. For example,
-                    // "1.5,2.5,0 3,4,0" becomes "1.5 2.5,3 4".
-                    Regex regex = new Regex(",[.0]+");
-                    returnval[i, 1] = regex.Replace(returnval[i, 1], "!");
-                    returnval[i, 1] = returnval[i, 1].Replace("\n", "");
+                    // Drops each tuple's altitude, if it has one, marking each tuple end with "!".
+                    // The result is "lon lat" pairs separated by commas. For example,
+                    // "1.5,2.5,0 3,4,100" becomes "1.5 2.5,3 4".
+                    Regex regex = new Regex(@"([^,\s]+,[^,\s]+)(,[^,\s]*)?");
+                    returnval[i, 1] = regex.Replace(returnval[i, 1], "$1!");
+                    returnval[i, 1] = returnval[i, 1].Replace("\n", "").Replace("\t", "");
                     returnval[i, 1] = returnval[i, 1].Replace(" ", "");
                     returnval[i, 1] = returnval[i, 1].Replace(",", " ");
                     returnval[i, 1] = returnval[i, 1].Replace('!', ',');

@@ -60,11 +60,12 @@ namespace LordeVan.Utilities.Tests
             string kml = "<kml xmlns=\"http://www.opengis.net/kml/2.2\"><Document>" +
                          "<Placemark><name>North</name><Polygon><outerBoundaryIs><LinearRing><coordinates>\n1.5,2.5,0 3,4,0\n</coordinates></LinearRing></outerBoundaryIs></Polygon></Placemark>" +
                          "<Placemark><name>South</name><Polygon><outerBoundaryIs><LinearRing><coordinates>\n\t\t\t\t-7.25,8,0.0 9,-10,0 \n\t\t\t</coordinates></LinearRing></outerBoundaryIs></Polygon></Placemark>" +
+                         "<Placemark><Polygon><outerBoundaryIs><LinearRing><coordinates>1,0.5,120\n\t2,-0.25,80.5</coordinates></LinearRing></outerBoundaryIs></Polygon></Placemark>" +
                          "</Document></kml>";
 
             string[,] polygons = new SpatialUtility().ParseKml(kml);
 
-            Assert.Equal(new[] { "North", "1.5 2.5,3 4", "South", "-7.25 8,9 -10" }, polygons.Cast<string>());
+            Assert.Equal(new[] { "North", "1.5 2.5,3 4", "South", "-7.25 8,9 -10", "", "1 0.5,2 -0.25" }, polygons.Cast<string>());
             string google = kml.Replace("http://www.opengis.net/kml/2.2", "http://earth.google.com/kml/2.2");
             Assert.Equal(polygons, new SpatialUtility().ParseKmlVB6(google));
 

@@ -31,7 +31,7 @@ namespace LordeVan.Utilities.Tests
                 Assert.InRange(RandomizerUtility.GetRandomDouble(-2, 3), -2, 3);
                 TimeSpan span = RandomizerUtility.GetRandomTimeSpan(includeHours: false);
                 Assert.Equal(0, span.Hours);
-                Assert.InRange(span.Minutes, 0, 58);
+                Assert.InRange(span.Minutes, 0, 59);
 
                 string phone = RandomizerUtility.GetRandomPhone();
                 Match parts = Regex.Match(phone, "^([2-9][0-9]{2})-([2-9][0-9]{2})-([0-9]{4})$");

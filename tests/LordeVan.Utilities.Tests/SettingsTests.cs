@@ -105,6 +105,15 @@ namespace LordeVan.Utilities.Tests
             Assert.False(roads.UsePreferredRoads);
             Assert.Equal(0, roads.Ferries);
             Assert.Equal("", BingRoadPreferences.GetAvoidSettingsFromRegistry());
+
+            // A flag stored as a number is not read as text.
+            using (RegistryKey key = Registry.LocalMachine.CreateSubKey(RegistryPath))
+            {
+                key.SetValue("BingAvoidHighways", 1);
+                key.SetValue("BingMPFerries", 1);
+            }
+            Assert.Throws<Exception>(() => BingRoadPreferences.GetAvoidSettingsFromRegistry());
+            Assert.Throws<Exception>(() => new BingMPPreferredRoads());
         }
     }
 }
