@@ -235,7 +235,7 @@ namespace LordeVan.Utilities.PaymentProcessing
             expiration = expiration.Trim();
 
             sb.Append("publisher-name=" + HttpUtility.UrlEncode(_userId));
-            sb.Append("&publisher-password=" + HttpUtility.UrlDecode(_password));
+            sb.Append("&publisher-password=" + HttpUtility.UrlEncode(_password));
             // With bUseAuth false the card is only checked. With it true, a zero-amount auth
             // flagged avsonly is sent instead.
             if (!bUseAuth)
@@ -267,15 +267,18 @@ namespace LordeVan.Utilities.PaymentProcessing
             }
 
             Dictionary<string, string> results = new Dictionary<string, string>();
-            results = ParseResponseToDictionary(HttpUtility.UrlDecode(rawTransaction));
+            results = ParseResponseToDictionary(rawTransaction);
             response.LoadResponse(results);
 
-            // The indexer throws KeyNotFoundException when the gateway reply has no orderID, for
-            // example a reply that is only an error message.
-            Token = results["orderID"];
+            // A reply without orderID, for example one that is only an error message, leaves the
+            // previous Token unchanged.
+            if (results.ContainsKey("orderID"))
+            {
+                Token = results["orderID"];
 
-            response.TokenID = results["orderID"];
-            response.OrderID = results["orderID"];
+                response.TokenID = results["orderID"];
+                response.OrderID = results["orderID"];
+            }
 
             if (results.ContainsKey("MErrMsg"))
             {
@@ -318,9 +321,8 @@ namespace LordeVan.Utilities.PaymentProcessing
             cardDescription = cardDescription.Trim();
 
             sb.Append("publisher-name=" + HttpUtility.UrlEncode(_userId));
-            // Convert.ToString(decimal) uses the current culture, so 12.50 is sent as "12,50"
-            // under a culture that uses a comma for decimals.
-            sb.Append("&card-amount=" + HttpUtility.UrlEncode(Convert.ToString(amount)));
+            // The amount is written with a '.' for decimals whatever the current culture.
+            sb.Append("&card-amount=" + HttpUtility.UrlEncode(Convert.ToString(amount, CultureInfo.InvariantCulture)));
             sb.Append("&card-name=" + HttpUtility.UrlEncode(name));
             sb.Append("&card-number=" + HttpUtility.UrlEncode(number));
             sb.Append("&card-exp=" + HttpUtility.UrlEncode(expiration));
@@ -341,7 +343,7 @@ namespace LordeVan.Utilities.PaymentProcessing
             }
 
             Dictionary<string, string> results = new Dictionary<string, string>();
-            results = ParseResponseToDictionary(HttpUtility.UrlDecode(rawTransaction));
+            results = ParseResponseToDictionary(rawTransaction);
             response.LoadResponse(results);
 
             // Unlike PreAuth, a missing orderID is tolerated here and leaves the previous Token
@@ -377,10 +379,10 @@ namespace LordeVan.Utilities.PaymentProcessing
             StringBuilder sb = new StringBuilder();
 
             sb.Append("publisher-name=" + HttpUtility.UrlEncode(_userId));
-            sb.Append("&publisher-password=" + HttpUtility.UrlDecode(_password));
+            sb.Append("&publisher-password=" + HttpUtility.UrlEncode(_password));
             sb.Append("&mode=authprev");
             sb.Append("&prevorderid=" + HttpUtility.UrlEncode(tokenId));
-            sb.Append("&card-amount=" + HttpUtility.UrlEncode(Convert.ToString(amount)));
+            sb.Append("&card-amount=" + HttpUtility.UrlEncode(Convert.ToString(amount, CultureInfo.InvariantCulture)));
             if (!(customerEmail == null || customerEmail == string.Empty))
             {
                 sb.Append("&publisher-email=" + HttpUtility.UrlEncode(customerEmail));
@@ -395,12 +397,16 @@ namespace LordeVan.Utilities.PaymentProcessing
             }
 
             Dictionary<string, string> results = new Dictionary<string, string>();
-            results = ParseResponseToDictionary(HttpUtility.UrlDecode(rawTransaction));
+            results = ParseResponseToDictionary(rawTransaction);
             response.LoadResponse(results);
 
-            // FinalStatus must be present, or the indexer throws. On problem, fraud or badcard,
-            // MErrMsg must also be present. On any other status, receiptcc, orderID and
-            // prevorderid are required.
+            // A reply without FinalStatus, such as the message of a failed connection, is
+            // returned as it is. On problem, fraud or badcard, MErrMsg must also be present. On
+            // any other status, receiptcc, orderID and prevorderid are required.
+            if (!results.ContainsKey("FinalStatus"))
+            {
+                return response;
+            }
             if (results["FinalStatus"].Equals("problem") || results["FinalStatus"].Equals("fraud") 
                 || results["FinalStatus"].Equals("badcard"))
             {
@@ -438,7 +444,7 @@ namespace LordeVan.Utilities.PaymentProcessing
             string email = "batch.results@mail.example";
 
             sb.Append("publisher-name=" + HttpUtility.UrlEncode(_userId));
-            sb.Append("&publisher-password=" + HttpUtility.UrlDecode(_password));
+            sb.Append("&publisher-password=" + HttpUtility.UrlEncode(_password));
             sb.Append("&mode=batchfile");
             sb.Append("&batchid=" + HttpUtility.UrlEncode(batchId));
             // The count must match the number of storedata lines appended below, which it does
@@ -451,7 +457,7 @@ namespace LordeVan.Utilities.PaymentProcessing
             foreach (Payment payment in payments)
             {
                 sb.Append(string.Format("storedata\t{0}\t{1}\t{2}\t{3}\t{4}\n",
-                    HttpUtility.UrlEncode(Convert.ToString(payment.Amount)),
+                    HttpUtility.UrlEncode(Convert.ToString(payment.Amount, CultureInfo.InvariantCulture)),
                     HttpUtility.UrlEncode(payment.Name),
                     HttpUtility.UrlEncode(payment.Number),
                     HttpUtility.UrlEncode(payment.Expiration),
@@ -471,7 +477,7 @@ namespace LordeVan.Utilities.PaymentProcessing
             StringBuilder sb = new StringBuilder();
 
             sb.Append("publisher-name=" + HttpUtility.UrlEncode(_userId));
-            sb.Append("&publisher-password=" + HttpUtility.UrlDecode(_password));
+            sb.Append("&publisher-password=" + HttpUtility.UrlEncode(_password));
             sb.Append("&mode=batchresults");
             sb.Append("&batchid=" + HttpUtility.UrlEncode(batchId));
 
@@ -538,7 +544,7 @@ namespace LordeVan.Utilities.PaymentProcessing
                         uploadResponse.ResponseCode = (string)cardElements[2];
                         uploadResponse.TokenId = (string)cardElements[3];
                         uploadResponse.AuthCode = (string)cardElements[4];
-                        uploadResponse.CardAmount = Convert.ToDouble(cardElements[8]);
+                        uploadResponse.CardAmount = Convert.ToDouble(cardElements[8], CultureInfo.InvariantCulture);
                         uploadResponse.CardName = (string)cardElements[9];
                         uploadResponse.CardLastFour = (string)cardElements[10];
                         uploadResponse.CardExpiration = (string)cardElements[11];
@@ -552,9 +558,10 @@ namespace LordeVan.Utilities.PaymentProcessing
         }
 
         /// <summary>
-        /// This uses mark mode against an existing orderID. On a non-duplicate reply, orderID and
-        /// FinalStatus are required, plus MErrMsg unless the status is pending or success. On a
-        /// duplicate reply, FinalStatus and MErrMsg are required.
+        /// This uses mark mode against an existing orderID. A reply without FinalStatus, such as the
+        /// message of a failed connection, is returned as it is. On a non-duplicate reply, orderID
+        /// is required, plus MErrMsg unless the status is pending or success. On a duplicate
+        /// reply, MErrMsg is required.
         /// </summary>
         public ICreditCardResponse Debit(decimal amount, string transactionID)
         {
@@ -565,7 +572,7 @@ namespace LordeVan.Utilities.PaymentProcessing
             sb.Append("&publisher-password=" + HttpUtility.UrlEncode(_password));
             sb.Append("&mode=mark");
             sb.Append("&orderID=" + HttpUtility.UrlEncode(transactionID));
-            sb.Append("&card-amount=" + HttpUtility.UrlEncode(Convert.ToString(amount)));
+            sb.Append("&card-amount=" + HttpUtility.UrlEncode(Convert.ToString(amount, CultureInfo.InvariantCulture)));
 
             string rawTransaction = ProcessTransaction(sb.ToString());
             response.RawResponse = rawTransaction;
@@ -575,9 +582,13 @@ namespace LordeVan.Utilities.PaymentProcessing
             }
 
             Dictionary<string, string> results = new Dictionary<string, string>();
-            results = ParseResponseToDictionary(HttpUtility.UrlDecode(rawTransaction));
+            results = ParseResponseToDictionary(rawTransaction);
             response.LoadResponse(results);
 
+            if (!results.ContainsKey("FinalStatus"))
+            {
+                return response;
+            }
             if (!response.Duplicate)
             {
                 response.TokenID = results["orderID"];
@@ -609,7 +620,7 @@ namespace LordeVan.Utilities.PaymentProcessing
             sb.Append("&publisher-password=" + HttpUtility.UrlEncode(_password));
             sb.Append("&mode=void");
             sb.Append("&orderID=" + HttpUtility.UrlEncode(transactionID));
-            sb.Append("&card-amount=" + HttpUtility.UrlEncode(Convert.ToString(amount)));
+            sb.Append("&card-amount=" + HttpUtility.UrlEncode(Convert.ToString(amount, CultureInfo.InvariantCulture)));
             sb.Append("&txn-type=auth");
 
             string rawTransaction = ProcessTransaction(sb.ToString());
@@ -620,7 +631,7 @@ namespace LordeVan.Utilities.PaymentProcessing
             }
 
             Dictionary<string, string> results = new Dictionary<string, string>();
-            results = ParseResponseToDictionary(HttpUtility.UrlDecode(rawTransaction));
+            results = ParseResponseToDictionary(rawTransaction);
             response.LoadResponse(results);
 
             return response;
@@ -665,11 +676,16 @@ namespace LordeVan.Utilities.PaymentProcessing
             }
 
             Dictionary<string, string> results = new Dictionary<string, string>();
-            results = ParseResponseToDictionary(HttpUtility.UrlDecode(rawTransaction));
+            results = ParseResponseToDictionary(rawTransaction);
             response.LoadResponse(results);
 
-            // FinalStatus must be present. On any status other than problem, orderID and card-exp
-            // are required.
+            // A reply without FinalStatus, such as the message of a failed connection, is
+            // returned as it is. On any status other than problem, orderID and card-exp are
+            // required.
+            if (!results.ContainsKey("FinalStatus"))
+            {
+                return response;
+            }
             if (results["FinalStatus"].Equals("problem"))
             {
                 response.FinalStatus = (string)results["FinalStatus"];
@@ -707,11 +723,11 @@ namespace LordeVan.Utilities.PaymentProcessing
                     response.LastFour = string.Empty;
                 }
                 // The parser drops pairs whose value is empty, so a key that is present always
-                // carries at least one character. The value must still parse as a number in the
-                // current culture.
+                // carries at least one character. The value must still parse as a number with a
+                // '.' for decimals.
                 if (results.ContainsKey("card-amount"))
                 {
-                    response.Amount = Convert.ToDouble((string)results["card-amount"]);               // could be empty;
+                    response.Amount = Convert.ToDouble((string)results["card-amount"], CultureInfo.InvariantCulture);               // could be empty;
                 }
                 else
                 {

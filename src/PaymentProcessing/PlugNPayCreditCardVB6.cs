@@ -34,7 +34,7 @@ namespace LordeVan.Utilities.PaymentProcessing
             string customerEmail,
             bool bUseAuth)
         {
-            return (PlugNPayAuthorizeResponse)PreAuth(1,name, number, expiration, cvv, address, zip, cardDescription, customerEmail, bUseAuth);
+            return (PlugNPayAuthorizeResponse)PreAuth(amount, name, number, expiration, cvv, address, zip, cardDescription, customerEmail, bUseAuth);
         }
 
         public PlugNPayAuthorizeResponse AuthorizeVB6(

@@ -2,8 +2,9 @@
 // service and is not rebuilt: this listener on 127.0.0.1 reads the form-encoded POST and answers in
 // the gateway's key=value&... form for each mode the library sends, keeping the orders and batches
 // it was sent while it runs. It answers unpaid: every card is declined unless a test's own call to
-// SetApproving turns approval on; no argument, setting or file can. Run it as:
-// mono PlugNPayGatewayStandIn.exe PORT
+// SetApproving turns approval on; no argument, setting or file can. Every mode but auth must send
+// the account's password, which it is started with. Run it as:
+// mono PlugNPayGatewayStandIn.exe PORT PASSWORD
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
@@ -22,11 +23,13 @@ namespace PlugNPayGatewayStandIn
         private readonly object _lock = new object();
         private readonly Dictionary<string, Order> _orders = new Dictionary<string, Order>();
         private readonly Dictionary<string, List<Order>> _batches = new Dictionary<string, List<Order>>();
+        private readonly string _password;
         private bool _approving;
         private int _sequence;
 
-        public PlugNPayGatewayStandIn(int port)
+        public PlugNPayGatewayStandIn(int port, string password)
         {
+            _password = password;
             Url = "http://127.0.0.1:" + port + "/payment/pnpremote.cgi";
             _listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
             _listener.Start();
@@ -37,7 +40,7 @@ namespace PlugNPayGatewayStandIn
 
         public static void Main(string[] args)
         {
-            using (var standIn = new PlugNPayGatewayStandIn(int.Parse(args[0])))
+            using (var standIn = new PlugNPayGatewayStandIn(int.Parse(args[0]), args[1]))
             {
                 Console.WriteLine("PlugNPay gateway stand-in (declines every card) at " + standIn.Url);
                 Thread.Sleep(Timeout.Infinite);
@@ -92,6 +95,12 @@ namespace PlugNPayGatewayStandIn
         {
             string mode = form["mode"] ?? "auth";
             Order order;
+            // An authorization may come with the account name alone; a password that is sent must
+            // be the account's.
+            if ((mode != "auth" || form["publisher-password"] != null) && form["publisher-password"] != _password)
+            {
+                return Problem("Invalid publisher-password.", null);
+            }
             switch (mode)
             {
                 case "checkcard":

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using LordeVan.Utilities.PaymentProcessing;
 using Xunit;
 using Gateway = PlugNPayGatewayStandIn.PlugNPayGatewayStandIn;
@@ -9,7 +10,8 @@ namespace LordeVan.Utilities.Tests
     public sealed class PaymentTests : IDisposable
     {
         private const string Card = "4111111111111111";
-        private readonly Gateway _gateway = new Gateway(TestSupport.FreePort());
+        private const string Password = "p&ss+w%rd";
+        private readonly Gateway _gateway = new Gateway(TestSupport.FreePort(), Password);
 
         public void Dispose()
         {
@@ -18,7 +20,7 @@ namespace LordeVan.Utilities.Tests
 
         private PlugNPayCreditCard NewCard()
         {
-            return new PlugNPayCreditCard(_gateway.Url, "acct", "secret");
+            return new PlugNPayCreditCard(_gateway.Url, "acct", Password);
         }
 
         [Fact]
@@ -73,6 +75,20 @@ namespace LordeVan.Utilities.Tests
 
             Assert.Equal("success", card.Void(5m, again.TokenID).FinalStatus);
             Assert.Equal("void", card.QueryTransaction(again.TokenID, DateTime.Today).FinalStatus);
+
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                var commaCulture = (PlugNPayAuthorizeResponse)card.Authorize(7.25m, "Pat Doe", Card, "12/29", "123", "1 Main St", "12345", "Visa", null);
+                var queried = (PlugNPayGenericResponse)card.QueryTransaction(commaCulture.TokenID, DateTime.Today);
+                Assert.Contains("card-amount=7.25", queried.RawResponse);
+                Assert.Equal(7.25, queried.Amount);
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
         }
 
         [Fact]
@@ -91,7 +107,7 @@ namespace LordeVan.Utilities.Tests
         [Fact]
         public void TheVb6FormsRunTheSameJobs()
         {
-            var card = new PlugNPayCreditCardVB6 { PaymentUrl = _gateway.Url, UserId = "acct", Password = "secret" };
+            var card = new PlugNPayCreditCardVB6 { PaymentUrl = _gateway.Url, UserId = "acct", Password = Password };
             Assert.Equal("badcard", card.PreAuthVB6(1m, "Pat Doe", Card, "12/29", "123", "1 Main St", "12345", "Visa", null, false).FinalStatus);
             card.AddPaymentToListVB6(20m, "Pat Doe", Card, "12/29", "C-7");
             Assert.Equal("B-1", card.BatchUploadVB6("B-1").BatchID);
@@ -126,10 +142,16 @@ namespace LordeVan.Utilities.Tests
             Assert.Throws<ArgumentException>(() => card.LastFour = "12a4");
             Assert.Throws<ArgumentException>(() => card.LastFour = "123");
 
+            var wrongLogin = new PlugNPayCreditCard(_gateway.Url, "acct", "secret").PreAuth(0, "Pat Doe", Card, "12/29", "123", "1 Main St", "12345", "Visa", null, false);
+            Assert.Equal(new[] { "problem", "Invalid publisher-password." }, new[] { wrongLogin.FinalStatus, wrongLogin.MErrMsg });
+
             var offline = new PlugNPayCreditCard("http://127.0.0.1:" + TestSupport.FreePort() + "/", "acct", "secret");
             ICreditCardResponse response = offline.Void(1m, "20260101000000");
             Assert.False(string.IsNullOrEmpty(response.RawResponse));
             Assert.Null(response.FinalStatus);
+            Assert.Null(offline.AuthorizePrevious("20260101000000", 1m, null).FinalStatus);
+            Assert.Null(offline.Debit(1m, "20260101000000").FinalStatus);
+            Assert.Null(offline.QueryTransaction("20260101000000", DateTime.Today).FinalStatus);
         }
     }
 }
