@@ -50,9 +50,9 @@ namespace LordeVan.Utilities.RouteOptimizer
 
         internal static Recordset ConvertSolutionToRecordSet(RoutingSolutionResponse solution, Dictionary<string, Dictionary<string, string>> properties)
         {
-            // Only the first optimized route is read. A null solution or route gives an empty
-            // record set, but an empty optimizedRoutes array throws here, outside the try.
-            stopConfigurationResponse[] array = solution?.optimizedRoutes[0]?.route;
+            // Only the first optimized route is read. A null solution, a missing or empty
+            // optimizedRoutes array or a null route gives an empty record set.
+            stopConfigurationResponse[] array = solution?.optimizedRoutes?.FirstOrDefault()?.route;
             Recordset solutionRecordSet = RouteOptAdodbRouteStopUtility.GetEmptySolutionRecordSet();
             if (array == null)
                 return solutionRecordSet;
@@ -61,7 +61,7 @@ namespace LordeVan.Utilities.RouteOptimizer
                 Action<string, int, DateTime?> addRecord = (Action<string, int, DateTime?>)((pkid, sequence, eta) =>
                 {
                     // Each stop's description must be a key in properties, or the indexer throws
-                    // and the catch returns the rows added so far.
+                    // and the catch logs and rethrows it.
                     Dictionary<string, string> property = properties[pkid];
                     solutionRecordSet.AddNew(Type.Missing, Type.Missing);
                     solutionRecordSet.Fields["pkid"].Value = (object)pkid;
@@ -89,6 +89,7 @@ namespace LordeVan.Utilities.RouteOptimizer
             {
                 Trace.TraceError("Error thrown while manually optimizing a route:", new object[]{ex});
 				_log.Error("ERROR" + RouteOptAdodbUtility.additionalInfo, ex);
+                throw;
            }
             return solutionRecordSet;
         }

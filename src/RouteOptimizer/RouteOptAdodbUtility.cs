@@ -192,9 +192,8 @@ namespace LordeVan.Utilities.RouteOptimizer
                     doc.LoadXml(textoFinal);
 
                     // Omitting the root makes detailedMsg, errorCode and generalMsg top-level
-                    // keys; the JSON text "null" is blanked so empty elements read as empty
-                    // strings.
-                    JObject o = JObject.Parse(JsonConvert.SerializeXmlNode(doc, Newtonsoft.Json.Formatting.Indented, true).Replace("null", "\"\""));
+                    // keys; an empty element is a JSON null, which reads as an empty string.
+                    JObject o = JObject.Parse(JsonConvert.SerializeXmlNode(doc, Newtonsoft.Json.Formatting.Indented, true));
                     string detailedMsg = o["detailedMsg"] != null ? o["detailedMsg"].ToString() : "";
                     string erroCode = o["errorCode"] != null ? o["errorCode"].ToString(): "";
                     string generalMsg = o["generalMsg"] != null ? o["generalMsg"].ToString() : "";  
