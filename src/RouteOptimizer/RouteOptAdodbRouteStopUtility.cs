@@ -22,10 +22,10 @@ namespace LordeVan.Utilities.RouteOptimizer
             rs.MoveFirst();
             do
             {
-                Dictionary<string, string> obj = new Dictionary<string, string>();
+                Dictionary<string, string> row = new Dictionary<string, string>();
                 for (int index = 0; index < rs.Fields.Count; ++index)
-                    obj.Add(rs.Fields[(object)index].Name.ToLower(), rs.Fields[(object)index].Value.ToString());
-                yield return obj;
+                    row.Add(rs.Fields[index].Name.ToLower(), rs.Fields[index].Value.ToString());
+                yield return row;
                 rs.MoveNext();
             }
             while (!rs.EOF && !rs.BOF);
@@ -52,42 +52,41 @@ namespace LordeVan.Utilities.RouteOptimizer
         {
             // Only the first optimized route is read. A null solution, a missing or empty
             // optimizedRoutes array or a null route gives an empty record set.
-            stopConfigurationResponse[] array = solution?.optimizedRoutes?.FirstOrDefault()?.route;
+            stopConfigurationResponse[] route = solution?.optimizedRoutes?.FirstOrDefault()?.route;
             Recordset solutionRecordSet = RouteOptAdodbRouteStopUtility.GetEmptySolutionRecordSet();
-            if (array == null)
+            if (route == null)
                 return solutionRecordSet;
             try
             {
-                Action<string, int, DateTime?> addRecord = (Action<string, int, DateTime?>)((pkid, sequence, eta) =>
+                Action<string, int, DateTime?> addRecord = (pkid, sequence, eta) =>
                 {
                     // Each stop's description must be a key in properties, or the indexer throws
                     // and the catch logs and rethrows it.
                     Dictionary<string, string> property = properties[pkid];
                     solutionRecordSet.AddNew(Type.Missing, Type.Missing);
-                    solutionRecordSet.Fields["pkid"].Value = (object)pkid;
-                    solutionRecordSet.Fields["StopType"].Value = (object)property["stoptype"];
-                    solutionRecordSet.Fields["sequence"].Value = (object)sequence;
-                    solutionRecordSet.Fields["Address"].Value = (object)property["address"];
-                    solutionRecordSet.Fields["ETA"].Value = (object)eta;
-                    solutionRecordSet.Fields["time"].Value = (object)property["time"];
+                    solutionRecordSet.Fields["pkid"].Value = pkid;
+                    solutionRecordSet.Fields["StopType"].Value = property["stoptype"];
+                    solutionRecordSet.Fields["sequence"].Value = sequence;
+                    solutionRecordSet.Fields["Address"].Value = property["address"];
+                    solutionRecordSet.Fields["ETA"].Value = eta;
+                    solutionRecordSet.Fields["time"].Value = property["time"];
                     solutionRecordSet.Update(Type.Missing, Type.Missing);
-                });
+                };
                 // The array index becomes the sequence, so serviced stops are numbered from 0.
-                for (int index = 0; index < array.Length; ++index)
+                for (int index = 0; index < route.Length; ++index)
                 {
-                    stopConfigurationResponse configurationResponse = array[index];
-                    DateTime? calculatedArrivalTime = configurationResponse.calculatedArrivalTime;
-                    addRecord(configurationResponse.description, index, calculatedArrivalTime);
+                    stopConfigurationResponse configurationResponse = route[index];
+                    addRecord(configurationResponse.description, index, configurationResponse.calculatedArrivalTime);
                 }
                 // This query is lazy and runs again for every key, so the cost grows as keys times
                 // stops.
-                IEnumerable<string> stopsServiced = ((IEnumerable<stopConfigurationResponse>)array).Select<stopConfigurationResponse, string>((System.Func<stopConfigurationResponse, string>)(d => d.description));
-                foreach (string pkid in ((IEnumerable<string>)properties.Keys).Where<string>((System.Func<string, bool>)(pkid => !stopsServiced.Contains<string>(pkid))))
-                    addRecord(pkid, 9999, new DateTime?());
+                IEnumerable<string> stopsServiced = route.Select(d => d.description);
+                foreach (string pkid in properties.Keys.Where(pkid => !stopsServiced.Contains(pkid)))
+                    addRecord(pkid, 9999, null);
             }
             catch (Exception ex) 
             {
-                Trace.TraceError("Error thrown while manually optimizing a route:", new object[]{ex});
+                Trace.TraceError("Error thrown while manually optimizing a route:", ex);
 				_log.Error("ERROR" + RouteOptAdodbUtility.additionalInfo, ex);
                 throw;
            }
