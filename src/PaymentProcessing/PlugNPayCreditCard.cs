@@ -266,8 +266,7 @@ namespace LordeVan.Utilities.PaymentProcessing
                 return response;
             }
 
-            Dictionary<string, string> results = new Dictionary<string, string>();
-            results = ParseResponseToDictionary(rawTransaction);
+            Dictionary<string, string> results = ParseResponseToDictionary(rawTransaction);
             response.LoadResponse(results);
 
             // A reply without orderID, for example one that is only an error message, leaves the
@@ -342,8 +341,7 @@ namespace LordeVan.Utilities.PaymentProcessing
                 return response;
             }
 
-            Dictionary<string, string> results = new Dictionary<string, string>();
-            results = ParseResponseToDictionary(rawTransaction);
+            Dictionary<string, string> results = ParseResponseToDictionary(rawTransaction);
             response.LoadResponse(results);
 
             // Unlike PreAuth, a missing orderID is tolerated here and leaves the previous Token
@@ -396,8 +394,7 @@ namespace LordeVan.Utilities.PaymentProcessing
                 return response;
             }
 
-            Dictionary<string, string> results = new Dictionary<string, string>();
-            results = ParseResponseToDictionary(rawTransaction);
+            Dictionary<string, string> results = ParseResponseToDictionary(rawTransaction);
             response.LoadResponse(results);
 
             // A reply without FinalStatus, such as the message of a failed connection, is
@@ -410,20 +407,20 @@ namespace LordeVan.Utilities.PaymentProcessing
             if (results["FinalStatus"].Equals("problem") || results["FinalStatus"].Equals("fraud") 
                 || results["FinalStatus"].Equals("badcard"))
             {
-                response.FinalStatus = (string)results["FinalStatus"];
-                response.MErrMsg = (string)results["MErrMsg"];
+                response.FinalStatus = results["FinalStatus"];
+                response.MErrMsg = results["MErrMsg"];
             }
             else
             {
-                string lastFour = (string)results["receiptcc"];
+                string lastFour = results["receiptcc"];
                 string description = string.Empty;                
                 // PrevToken keeps the id that was passed in, while Token moves to the new order
                 // returned by the gateway.
                 PrevToken = tokenId;
-                Token = (string)results["orderID"];
-                response.TokenID = (string)results["orderID"];
-                response.PrevTokenID = (string)results["prevorderid"];
-                response.OrderID = (string)results["orderID"];
+                Token = results["orderID"];
+                response.TokenID = results["orderID"];
+                response.PrevTokenID = results["prevorderid"];
+                response.OrderID = results["orderID"];
                 response.LastFour = lastFour.Substring(lastFour.Length - 4);
                 CardDescription = description;
                 DateLastAuthorized = DateTime.Now;
@@ -484,11 +481,10 @@ namespace LordeVan.Utilities.PaymentProcessing
             string rawTransaction = ProcessTransaction(sb.ToString());
             response.RawResponse = rawTransaction;
 
-            Dictionary<string, string> results = new Dictionary<string, string>();
             // The raw text is not decoded first, because ParseResponseToDictionary decodes each
             // key and value once. Decoding the whole text first would turn an encoded '&' inside
             // the results into a pair separator.
-            results = ParseResponseToDictionary(rawTransaction);
+            Dictionary<string, string> results = ParseResponseToDictionary(rawTransaction);
             response.LoadResponse(results);
             List<PlugNPayBatchUploadResponse> batchUploadResults = new List<PlugNPayBatchUploadResponse>();
 
@@ -513,8 +509,7 @@ namespace LordeVan.Utilities.PaymentProcessing
             }
             else
             {
-                string value = results["results"];
-                batchUploadResults = ParseUploadResults(value);
+                batchUploadResults = ParseUploadResults(results["results"]);
             }
             return batchUploadResults;
         }
@@ -539,16 +534,16 @@ namespace LordeVan.Utilities.PaymentProcessing
                     if (cardElements[0].Equals("success") || cardElements[0].Equals("problem"))
                     {
                         PlugNPayBatchUploadResponse uploadResponse = new PlugNPayBatchUploadResponse();
-                        uploadResponse.Success = (string)cardElements[0];
-                        uploadResponse.ErrorMessage = (string)cardElements[1];
-                        uploadResponse.ResponseCode = (string)cardElements[2];
-                        uploadResponse.TokenId = (string)cardElements[3];
-                        uploadResponse.AuthCode = (string)cardElements[4];
+                        uploadResponse.Success = cardElements[0];
+                        uploadResponse.ErrorMessage = cardElements[1];
+                        uploadResponse.ResponseCode = cardElements[2];
+                        uploadResponse.TokenId = cardElements[3];
+                        uploadResponse.AuthCode = cardElements[4];
                         uploadResponse.CardAmount = Convert.ToDouble(cardElements[8], CultureInfo.InvariantCulture);
-                        uploadResponse.CardName = (string)cardElements[9];
-                        uploadResponse.CardLastFour = (string)cardElements[10];
-                        uploadResponse.CardExpiration = (string)cardElements[11];
-                        uploadResponse.CustOrOrderID = (string)cardElements[12];
+                        uploadResponse.CardName = cardElements[9];
+                        uploadResponse.CardLastFour = cardElements[10];
+                        uploadResponse.CardExpiration = cardElements[11];
+                        uploadResponse.CustOrOrderID = cardElements[12];
 
                         results.Add(uploadResponse);
                     }
@@ -581,8 +576,7 @@ namespace LordeVan.Utilities.PaymentProcessing
                 return response;
             }
 
-            Dictionary<string, string> results = new Dictionary<string, string>();
-            results = ParseResponseToDictionary(rawTransaction);
+            Dictionary<string, string> results = ParseResponseToDictionary(rawTransaction);
             response.LoadResponse(results);
 
             if (!results.ContainsKey("FinalStatus"))
@@ -592,16 +586,16 @@ namespace LordeVan.Utilities.PaymentProcessing
             if (!response.Duplicate)
             {
                 response.TokenID = results["orderID"];
-                response.FinalStatus = results["FinalStatus"].ToString();
+                response.FinalStatus = results["FinalStatus"];
                 if (!response.FinalStatus.Equals("pending") && !response.FinalStatus.Equals("success"))
                 {
-                    response.MErrMsg = results["MErrMsg"].ToString();
+                    response.MErrMsg = results["MErrMsg"];
                 }
             }
             else
             {
-                response.FinalStatus = results["FinalStatus"].ToString();
-                response.MErrMsg = results["MErrMsg"].ToString();
+                response.FinalStatus = results["FinalStatus"];
+                response.MErrMsg = results["MErrMsg"];
             }
 
             return response;
@@ -630,8 +624,7 @@ namespace LordeVan.Utilities.PaymentProcessing
                 return response;
             }
 
-            Dictionary<string, string> results = new Dictionary<string, string>();
-            results = ParseResponseToDictionary(rawTransaction);
+            Dictionary<string, string> results = ParseResponseToDictionary(rawTransaction);
             response.LoadResponse(results);
 
             return response;
@@ -675,8 +668,7 @@ namespace LordeVan.Utilities.PaymentProcessing
                 return response;
             }
 
-            Dictionary<string, string> results = new Dictionary<string, string>();
-            results = ParseResponseToDictionary(rawTransaction);
+            Dictionary<string, string> results = ParseResponseToDictionary(rawTransaction);
             response.LoadResponse(results);
 
             // A reply without FinalStatus, such as the message of a failed connection, is
@@ -688,19 +680,19 @@ namespace LordeVan.Utilities.PaymentProcessing
             }
             if (results["FinalStatus"].Equals("problem"))
             {
-                response.FinalStatus = (string)results["FinalStatus"];
-                response.MErrMsg = (string)results["MErrMsg"];
+                response.FinalStatus = results["FinalStatus"];
+                response.MErrMsg = results["MErrMsg"];
             }
             else
             {
-                Token = (string)results["orderID"];
-                response.FinalStatus = (string)results["FinalStatus"];
-                response.TokenID = (string)results["orderID"];
-                response.ExpirationDate = (string)results["card-exp"];
+                Token = results["orderID"];
+                response.FinalStatus = results["FinalStatus"];
+                response.TokenID = results["orderID"];
+                response.ExpirationDate = results["card-exp"];
                 //Workaround bug in the PlugnPay response type that doesn't return card-address1 and card-zip fields.
                 if (results.ContainsKey("card-address1"))
                 {
-                    response.BillingAddress = (string)results["card-address1"];  // could be empty;
+                    response.BillingAddress = results["card-address1"];  // could be empty;
                 }
                 else
                 {
@@ -708,7 +700,7 @@ namespace LordeVan.Utilities.PaymentProcessing
                 }
                 if (results.ContainsKey("card-zip"))
                 {
-                    response.BillingZip = (string)results["card-zip"];           // could be empty;
+                    response.BillingZip = results["card-zip"];           // could be empty;
                 }
                 else
                 {
@@ -716,7 +708,7 @@ namespace LordeVan.Utilities.PaymentProcessing
                 }
                 if (results.ContainsKey("card-number"))
                 {
-                    response.LastFour = (string)results["card-number"];          // could be empty;
+                    response.LastFour = results["card-number"];          // could be empty;
                 }
                 else
                 {
@@ -727,7 +719,7 @@ namespace LordeVan.Utilities.PaymentProcessing
                 // '.' for decimals.
                 if (results.ContainsKey("card-amount"))
                 {
-                    response.Amount = Convert.ToDouble((string)results["card-amount"], CultureInfo.InvariantCulture);               // could be empty;
+                    response.Amount = Convert.ToDouble(results["card-amount"], CultureInfo.InvariantCulture);               // could be empty;
                 }
                 else
                 {
@@ -735,7 +727,7 @@ namespace LordeVan.Utilities.PaymentProcessing
                 }
                 if (results.ContainsKey("card-name"))
                 {
-                    response.CardName = (string)results["card-name"];
+                    response.CardName = results["card-name"];
                 }
                 else
                 {
