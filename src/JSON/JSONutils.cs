@@ -55,9 +55,7 @@ namespace LordeVan.Utilities.JSON
         {
             // The output is a flat JSON object, for example {"a":"1","b":"2"}. An empty dictionary
             // gives {}.
-            string json = JsonConvert.SerializeObject(dictionary);
-
-            return json;
+            return JsonConvert.SerializeObject(dictionary);
         }
        /// <summary>
        /// Decode JSON to a dictionary
@@ -73,8 +71,7 @@ namespace LordeVan.Utilities.JSON
         {
             // A missing key throws KeyNotFoundException. Check for the key first if it may be
             // absent. A null value comes back as null.
-            string value = dictionary[key];
-            return value;
+            return dictionary[key];
         }
 
         /// <summary>
@@ -84,14 +81,12 @@ namespace LordeVan.Utilities.JSON
         /// </summary>
         public string getDictionaryValueByIndex(int index)
         {
-            string key = dictionary.Keys.ElementAt(index).ToString();
-            return key;
+            return dictionary.Keys.ElementAt(index);
         }
 
         public int getDictionaryCount()
         {
-            int count = dictionary.Keys.Count;
-            return count;
+            return dictionary.Keys.Count;
         }
 
         /// <summary>
@@ -156,12 +151,11 @@ namespace LordeVan.Utilities.JSON
         [Obsolete("User DeserializeJson instead")]
         public T deserializeJSON<T>(string json)
         {
-            Type ignore = typeof(T);
             // The string is encoded as UTF-16 LE. The serializer detects that encoding from the
             // stream.
             using (MemoryStream stream = new MemoryStream(Encoding.Unicode.GetBytes(json)))
             {
-                DataContractJsonSerializer deserializer = new DataContractJsonSerializer(ignore);
+                DataContractJsonSerializer deserializer = new DataContractJsonSerializer(typeof(T));
                 return (T)deserializer.ReadObject(stream);
             }
         }
@@ -173,8 +167,7 @@ namespace LordeVan.Utilities.JSON
         {
             // Newtonsoft maps by member name without case sensitivity. Null or empty input throws,
             // or gives default(T), depending on the input.
-            var ser = JsonConvert.DeserializeObject<T>(json);
-            return ser;
+            return JsonConvert.DeserializeObject<T>(json);
         }
 
         /// <summary>
