@@ -26,21 +26,21 @@ namespace LordeVan.Utilities.Polygon {
                 } else if (KmlString.Contains("http://www.opengis.net/kml/2.2")) {
                     nsmgr.AddNamespace("x", "http://www.opengis.net/kml/2.2");
                 }
-                XmlNodeList rootNode1 = doc.SelectNodes("/x:kml/x:Document/x:Placemark", nsmgr);
+                XmlNodeList placemarks = doc.SelectNodes("/x:kml/x:Document/x:Placemark", nsmgr);
                 // Every placemark must have an outer-boundary coordinates node. Otherwise the
                 // counts differ and the file is rejected with error 5.
-                if (rootNode1.Count == 0 ||
-                    doc.SelectNodes("/x:kml/x:Document/x:Placemark/x:Polygon/x:outerBoundaryIs/x:LinearRing/x:coordinates", nsmgr).Count != rootNode1.Count) {
+                if (placemarks.Count == 0 ||
+                    doc.SelectNodes("/x:kml/x:Document/x:Placemark/x:Polygon/x:outerBoundaryIs/x:LinearRing/x:coordinates", nsmgr).Count != placemarks.Count) {
                     Log.Error("No Polygon Coordinates found in KML file"); 
                     var exception = new Exception("No Polygon Coordinates found in the KML file.");
                     exception.Data["errorNum"] = 5;
                     throw exception;
                 }
-                string[,] returnval = new string[rootNode1.Count, 2];
-                for (int i = 0; i < rootNode1.Count; i++) {
+                string[,] returnval = new string[placemarks.Count, 2];
+                for (int i = 0; i < placemarks.Count; i++) {
                     // A placemark with no name element or an empty name gets an empty name.
-                    returnval[i, 0] = rootNode1[i].SelectSingleNode("x:name", nsmgr)?.FirstChild?.Value ?? string.Empty;
-                    returnval[i, 1] = rootNode1[i].SelectSingleNode("x:Polygon/x:outerBoundaryIs/x:LinearRing/x:coordinates", nsmgr).FirstChild.Value;
+                    returnval[i, 0] = placemarks[i].SelectSingleNode("x:name", nsmgr)?.FirstChild?.Value ?? string.Empty;
+                    returnval[i, 1] = placemarks[i].SelectSingleNode("x:Polygon/x:outerBoundaryIs/x:LinearRing/x:coordinates", nsmgr).FirstChild.Value;
 
                     // Drops each tuple's altitude, if it has one, marking each tuple end with "!".
                     // The result is "lon lat" pairs separated by commas. For example,
