@@ -541,14 +541,14 @@ namespace LordeVan.Utilities
                                 var green = Marshal.ReadByte(bitmaptData.Scan0, index + 1);
                                 var blue = Marshal.ReadByte(bitmaptData.Scan0, index);
 
-                                var nowC = Color.FromArgb(red, green, blue);
-                                var n = nowC.GetBrightness();
+                                var pixelColor = Color.FromArgb(red, green, blue);
+                                var brightness = pixelColor.GetBrightness();
 
                                 {
                                     // Only pixels brighter than half set their bit. Every other
                                     // pixel stays at the zero bit that the new 1bpp bitmap starts
                                     // with.
-                                    if (n > 0.5f)
+                                    if (brightness > 0.5f)
                                     {
                                         SetIndexedPixel(x, y, newBitmapData, true);
                                     }
@@ -1432,8 +1432,7 @@ namespace LordeVan.Utilities
             // bytes, all Base64 encoded and then sent as UTF-16.
             var boolArray = new byte[] { System.Convert.ToByte(autoSaveAndLaunch) };
 
-            var fileNameArray = new Byte[100];
-            fileNameArray = System.Text.Encoding.Unicode.GetBytes(fileName);
+            var fileNameArray = System.Text.Encoding.Unicode.GetBytes(fileName);
 
             //set fixed size of 100bytes
             Array.Resize(ref fileNameArray, 100);

@@ -49,13 +49,13 @@ namespace LordeVan.Utilities.CloudUtils
             var channel = WtsApi32.WTSVirtualChannelOpen(IntPtr.Zero, -1, "CT");  //"CT" is the name of the virtual channel.  Max length is 7
             int bytesWritten = 0;
             WtsApi32.WTSVirtualChannelWrite(channel, buffer, buffer.Length, ref bytesWritten);
-            byte[] buffer2 = new byte[1024];
+            byte[] readBuffer = new byte[1024];
             uint bytesRead;
             // The read waits up to 1000 ms; success requires the client to answer with exactly
             // "Great Success!" in UTF-16.
-            if (0 != WtsApi32.WTSVirtualChannelRead(channel, 1000, buffer2, (uint)buffer2.Length, out bytesRead))
+            if (0 != WtsApi32.WTSVirtualChannelRead(channel, 1000, readBuffer, (uint)readBuffer.Length, out bytesRead))
             {
-                success = Encoding.Unicode.GetString(buffer2, 0, (int)bytesRead).Equals("Great Success!");
+                success = Encoding.Unicode.GetString(readBuffer, 0, (int)bytesRead).Equals("Great Success!");
             }
             WtsApi32.WTSVirtualChannelClose(channel);
             
@@ -98,15 +98,14 @@ namespace LordeVan.Utilities.CloudUtils
                 var ext = dot >= 0 && fileName.Length - dot <= 50 ? fileName.Substring(dot) : string.Empty;
                 fileName = fileName.Substring(0,50 - ext.Length) + ext;
             }
-            byte[] b0 = new byte[] { Convert.ToByte(autoSaveAndLaunch) };
+            byte[] flagBytes = new byte[] { Convert.ToByte(autoSaveAndLaunch) };
             // The name field is fixed at 100 bytes: 50 UTF-16 characters, zero-padded by the
             // Resize below.
-            byte[] b1 = new byte[100]; //Number of bytes used for the file name.
-            b1 = Encoding.Unicode.GetBytes(fileName);
-            Array.Resize(ref b1, 100);
+            byte[] fileNameBytes = Encoding.Unicode.GetBytes(fileName);
+            Array.Resize(ref fileNameBytes, 100); //Number of bytes used for the file name.
             // Payload layout: 1 flag byte, 100 name bytes, then the file bytes, all base64 encoded
             // and then sent as UTF-16.
-            string file64 = Convert.ToBase64String(Combine(Combine(b0, b1), fileBytes));
+            string file64 = Convert.ToBase64String(Combine(Combine(flagBytes, fileNameBytes), fileBytes));
             byte[] buffer = Encoding.Unicode.GetBytes(file64);
             var channel = WtsApi32.WTSVirtualChannelOpen(IntPtr.Zero, -1, "FILE");
             int bytesWritten = 0;
