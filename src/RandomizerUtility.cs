@@ -253,11 +253,9 @@ namespace LordeVan.Utilities
         /// <returns>Randomized byte array</returns>
         public static byte[] GetRandomBytes(int n)
         {
-            Random rand = random;
-
             byte[] data = new byte[n];
 
-            rand.NextBytes(data);
+            random.NextBytes(data);
 
             return data;
         }
@@ -268,11 +266,9 @@ namespace LordeVan.Utilities
         /// <returns></returns>
         public static long GetRandomLong()
         {
-            Random rand = random;
-
             byte[] data = new byte[8];
 
-            rand.NextBytes(data);
+            random.NextBytes(data);
 
             // Eight random bytes read as one Int64, so the value can be negative and covers the
             // full long range.
