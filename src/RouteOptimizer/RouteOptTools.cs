@@ -75,7 +75,7 @@ namespace LordeVan.Utilities.RouteOptimizer {
         /// </summary>
         public static StopConfigurationRequest GetRoutedStop(string description, decimal? latitude, decimal? longitude,
             DateTime? from, DateTime? to, bool isEndOfRoute = false, bool isStartOfRoute = false, int serviceMinutesAtStop = 15,
-            int routeGraceTime = 5, int earlyGracePeriodCoefficient = 100, int lateGracePeriodCoefficient = 20) {
+            int routeGraceTime = 5, int earlyGracePeriodCoefficient = STANDARD_EARLY_COST_COEFFICIENT, int lateGracePeriodCoefficient = STANDARD_LATE_COST_COEFFICIENT) {
             return StopConfigHelper(description, (double?)latitude, (double?)longitude, isStartOfRoute, isEndOfRoute, serviceMinutesAtStop,
                 routeGraceTime, from, to, 0, earlyGracePeriodCoefficient, lateGracePeriodCoefficient);
         }

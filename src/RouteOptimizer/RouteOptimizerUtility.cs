@@ -121,9 +121,9 @@ namespace LordeVan.Utilities.RouteOptimizer {
         private RouteOptimizerServiceClient GetClient() {
             // Transport security is chosen only when the url starts with lowercase "https:".
             BasicHttpBinding basicHttpBinding = this.url.StartsWith("https:") ? new BasicHttpBinding(BasicHttpSecurityMode.Transport) : new BasicHttpBinding();
-            basicHttpBinding.MaxReceivedMessageSize = 2147483647;
-            basicHttpBinding.MaxBufferPoolSize = 2147483647;
-            basicHttpBinding.MaxReceivedMessageSize = 2147483647;
+            basicHttpBinding.MaxReceivedMessageSize = int.MaxValue;
+            basicHttpBinding.MaxBufferPoolSize = int.MaxValue;
+            basicHttpBinding.MaxReceivedMessageSize = int.MaxValue;
             // Every binding timeout is the larger of the two settings plus 10 seconds. For
             // example, settings of 5 and 0 give 15 seconds.
             int timeout = Math.Max(this.settings.timeout, this.settings.requestTimeout) + 10;
