@@ -46,16 +46,16 @@ namespace LordeVan.Utilities.CloudUtils
         /// </summary>
         public static AzureConfig FromJSON(string json)
         {
-            var obj = JsonConvert.DeserializeObject<AzureConfig>(json);
+            var config = JsonConvert.DeserializeObject<AzureConfig>(json);
             // Throws NullReferenceException if the JSON has no instanceInfo.
-            foreach(string key in obj.instanceInfo.Keys)
+            foreach(string key in config.instanceInfo.Keys)
             {
                 // A failure here leaves that instance's connection strings without a password
                 // while the other instances still load.
                 try
                 {
-                    var i = obj.instanceInfo[key];
-                    string pass = i.encryptedDbPass;
+                    var instance = config.instanceInfo[key];
+                    string pass = instance.encryptedDbPass;
                     if (!string.IsNullOrEmpty(pass))
                     {
                         pass = EncryptionHelper.DecryptData(pass);
@@ -63,8 +63,8 @@ namespace LordeVan.Utilities.CloudUtils
                         // quoted when it holds a character such as ';' that the string would split on.
                         var password = new StringBuilder();
                         DbConnectionStringBuilder.AppendKeyValuePair(password, "Password", pass);
-                        i.dotNetDbConnectionString += ";" + password;
-                        i.vb6DbConnectionString += ";" + password;
+                        instance.dotNetDbConnectionString += ";" + password;
+                        instance.vb6DbConnectionString += ";" + password;
                     }
                 }
                 catch 
@@ -72,7 +72,7 @@ namespace LordeVan.Utilities.CloudUtils
                 }
                
             }
-            return obj;
+            return config;
         }
 
 
