@@ -5,7 +5,6 @@ using System.IO;
 using System.Linq;
 using System.Runtime.InteropServices;
 using System.Text;
-using ADODB;
 using Microsoft.VisualBasic.FileIO;
 using System.Reflection;
 
@@ -123,10 +122,10 @@ namespace LordeVan.Utilities
                     providerRs.Fields["custid"].Value = custId;
                     // A customer with no invoices in a bucket gets 0 rather than null, even though
                     // the fields allow null.
-                    providerRs.Fields["invoices0to30"].Value = invoices0To30.ContainsKey(custId) ? invoices0To30[custId] : (double)0;
-                    providerRs.Fields["invoices31to60"].Value = invoices31To60.ContainsKey(custId) ? invoices31To60[custId] : (double)0;
-                    providerRs.Fields["invoices61to90"].Value = invoices61To90.ContainsKey(custId) ? invoices61To90[custId] : (double)0;
-                    providerRs.Fields["invoicesOver90"].Value = invoicesOver90.ContainsKey(custId) ? invoicesOver90[custId] : (double)0;
+                    providerRs.Fields["invoices0to30"].Value = invoices0To30.ContainsKey(custId) ? invoices0To30[custId] : 0;
+                    providerRs.Fields["invoices31to60"].Value = invoices31To60.ContainsKey(custId) ? invoices31To60[custId] : 0;
+                    providerRs.Fields["invoices61to90"].Value = invoices61To90.ContainsKey(custId) ? invoices61To90[custId] : 0;
+                    providerRs.Fields["invoicesOver90"].Value = invoicesOver90.ContainsKey(custId) ? invoicesOver90[custId] : 0;
                     // Update commits each row before AddNew starts the next one.
                     providerRs.Update();
                 }
