@@ -89,10 +89,10 @@ namespace LordeVan.Utilities.Database
         {
             // Both defaults are of type T, so they pass through the same Convert.ToBoolean as a
             // real value; a non-zero number becomes true.
-            T? q = r.GetFromDBIfExists<T>(key, DBNullDefault, notExistsDefault);
-            if (q != null)
+            T? value = r.GetFromDBIfExists<T>(key, DBNullDefault, notExistsDefault);
+            if (value != null)
             {
-                return Convert.ToBoolean(q.Value);
+                return Convert.ToBoolean(value.Value);
             }
             return null;
         }
